@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class UltimateRopeLink : MonoBehaviour {
+	public bool ExtensibleKinematic=false;
+}
