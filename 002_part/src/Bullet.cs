@@ -98,7 +98,7 @@ public class Bullet : MonoBehaviour
 
 	void DoDamage()
 	{
-		if (target.type >= RoadObject.eMapObjectType.explosive_barrel_01 && target.type <= RoadObject.eMapObjectType.explosive_barrel_04)
+		if (target.type >= RoadObject.eType.explosive_barrel_01 && target.type <= RoadObject.eType.explosive_barrel_04)
 		{
 			ParticleManager.Instance.MakeParticle(ParticleManager.eParticleType.fxGroundExplosion, target.transform.position, 2.0f);
 			Gamelogic.GameMode().OnExplosion(target.transform.position, 50, 10, false);

@@ -27,7 +27,7 @@ public class CinematicArea : MonoBehaviour {
 					cam.SetCinematicView(true, null, false);
 				}
 				yield return StartCoroutine(Util.BulletTime(0.2f, duration * 0.2f));
-				cam.SetCinematicView(false);
+				cam.SetCinematicView(false, null, false);
 			}
 		}
 	}

@@ -291,6 +291,7 @@ public class GameMode
 		if (State != eState.inprogress) {
 			return;
 		}
+		UpdateCombo();
 		
 		// vehiclePosition still holds last frame's position here, so this reports the distance
 		// driven this frame in thousands of units.

@@ -84,7 +84,7 @@ public class HUD : GUIMenu
 	private float _comboTime = -1;
 	private float _scorePlusTime = -1;
 	
-	private GameMode.eDeathType _deathType = GameMode.eDeathType.cleared;
+	private GameMode.eDeathType _deathType = GameMode.eDeathType.none;
 	private int _reviveValue;
 		
 	bool needComboAnim;
@@ -738,16 +738,15 @@ public class HUD : GUIMenu
 	}
 	
 	/// <summary>
-	/// Waits 0.75 s before showing the revive offer. If ResetDeathType has left the state as
-	/// cleared, it switches to none and hides the GUI instead. After that the offer stays open for
-	/// 2.5 s.
+	/// Waits 0.75 s before showing the revive offer. If ResetDeathType has cleared the state in
+	/// the meantime, it switches to none and hides the GUI instead. After that the offer stays open
+	/// for 2.5 s.
 	/// </summary>
 	public IEnumerator ShowRevive(GameMode.eDeathType deathType, int pValue)
 	{
 		yield return new WaitForSeconds(0.75f);
 		
-		// Because Init sets the state to cleared and this branch changes it to none, the first end
-		// of a run never shows the offer unless ResetDeathType has not run in between.
+		// A restart after running out of fuel (ResetDeathType) cancels the pending offer.
 		if (_deathType == GameMode.eDeathType.cleared)
 		{
 			_deathType = GameMode.eDeathType.none;

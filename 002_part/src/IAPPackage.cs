@@ -70,6 +70,7 @@ public class IAPPackage
                 _packages.Add(new IAPPackage(eIAP.energie_upgrade, string.Empty, 0, 0, 1.99f));
                 _packages.Add(new IAPPackage(eIAP.free_cash, string.Empty, 0, 0, 0));
                 _packages.Add(new IAPPackage(eIAP.go_premium, "IAPSCREEN_pack_premium_desc", 0, 0, 6.99f));
+                _packages.Add(new IAPPackage(eIAP.unlock_all, string.Empty, 0, 0, 0));
             }
 
             return _packages;

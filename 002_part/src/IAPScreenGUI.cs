@@ -53,7 +53,8 @@ public class IAPScreenGUI : GUIPopup {
         PluginManager.OnEarnedVirtualCurrency += OnEarnedVirtualCurrency;
 	}
 
-    void OnDestroy() {
+    protected override void OnDestroy() {
+        base.OnDestroy();
         // Unsubscribes so a reward after this screen is destroyed does not reach a dead handler.
         PluginManager.OnEarnedVirtualCurrency -= OnEarnedVirtualCurrency;
     }

@@ -369,10 +369,10 @@ public class MissionInfoGUI : MonoBehaviour
                 // past animTime still yields the goal value. Example: lastProgress 200, progress
                 // 500, halfway through 0.75 s gives 350.
                 progress[0] = Mathf.Lerp(Missions.currentMissions[0].lastProgress, Missions.currentMissions[0].progress, elapsedTime / animTime);
-                // During the animation, Deaths and DontHitRoadObjectForXKMeters show the
-                // fractional remainder. Every other type is truncated to int. The static text
+                // During the animation, the km types ReachDistance and DontHitRoadObjectForXKMeters show
+                // the fractional remainder. Every other type is truncated to int. The static text
                 // elsewhere instead truncates only ReachScore.
-                SpriteTextExtensions.SetText(lbl_mission_1_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[0].type == Missions.eMissionType.Deaths || Missions.currentMissions[0].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[0].goal - progress[0])) : (Util.FormatCash((int)(Missions.currentMissions[0].goal - progress[0]))))));
+                SpriteTextExtensions.SetText(lbl_mission_1_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[0].type == Missions.eMissionType.ReachDistance || Missions.currentMissions[0].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[0].goal - progress[0])) : (Util.FormatCash((int)(Missions.currentMissions[0].goal - progress[0]))))));
                 // The bar fraction is progress over goal, for example 350 / 1000 = 0.35.
                 pb_mission_1.Value = progress[0] / Missions.currentMissions[0].goal;
 
@@ -425,7 +425,7 @@ public class MissionInfoGUI : MonoBehaviour
                     lbl_mission_2_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (elapsedTime / 2.0f)));
                 }
                 progress[1] = Mathf.Lerp(Missions.currentMissions[1].lastProgress, Missions.currentMissions[1].progress, elapsedTime / animTime);
-                SpriteTextExtensions.SetText(lbl_mission_2_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[1].type == Missions.eMissionType.Deaths || Missions.currentMissions[1].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[1].goal - progress[1])) : (Util.FormatCash((int)(Missions.currentMissions[1].goal - progress[1]))))));
+                SpriteTextExtensions.SetText(lbl_mission_2_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[1].type == Missions.eMissionType.ReachDistance || Missions.currentMissions[1].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[1].goal - progress[1])) : (Util.FormatCash((int)(Missions.currentMissions[1].goal - progress[1]))))));
                 pb_mission_2.Value = progress[1] / Missions.currentMissions[1].goal;
                 elapsedTime += Time.deltaTime;
                 if (!Missions.IsAllCompleted())
@@ -466,7 +466,7 @@ public class MissionInfoGUI : MonoBehaviour
                     lbl_mission_3_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (elapsedTime / 2.0f)));
                 }
                 progress[2] = Mathf.Lerp(Missions.currentMissions[2].lastProgress, Missions.currentMissions[2].progress, elapsedTime / animTime);
-                SpriteTextExtensions.SetText(lbl_mission_3_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[2].type == Missions.eMissionType.Deaths || Missions.currentMissions[2].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[2].goal - progress[2])) : (Util.FormatCash((int)(Missions.currentMissions[2].goal - progress[2]))))));
+                SpriteTextExtensions.SetText(lbl_mission_3_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[2].type == Missions.eMissionType.ReachDistance || Missions.currentMissions[2].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[2].goal - progress[2])) : (Util.FormatCash((int)(Missions.currentMissions[2].goal - progress[2]))))));
                 pb_mission_3.Value = progress[2] / Missions.currentMissions[2].goal;
                 elapsedTime += Time.deltaTime;
                 if (!Missions.IsAllCompleted())

@@ -25,6 +25,7 @@ public class PauseGUI : GUIPopup
     private MissionInfoGUI missionInfoGUI;
     public PackedSprite ps_koszPrefab;
     public PackedSprite ps_logo;
+    private Camera mainCamera;
 
     public void Init()
     {
@@ -90,9 +91,10 @@ public class PauseGUI : GUIPopup
         // The blurred frame is taken before the main camera is switched off below.
         bgr.sharedMaterial.mainTexture =  Util.GetBlurredRender(ZBlur.instance.camera);
 
-        // The main camera is only disabled here; the frozen blurred image stands in for the live
-        // scene while paused.
-        Camera.main.enabled = false;
+        // The main camera is off while paused (OnResume turns it back on); the frozen blurred image
+        // stands in for the live scene.
+        mainCamera = Camera.main;
+        mainCamera.enabled = false;
     }
 
 	private void InitLabels()
@@ -276,6 +278,7 @@ public class PauseGUI : GUIPopup
         VehicleSound.PauseAll(false);
         SoundManager.Instance.MuteCarSkidding(false);
         SoundManager.Instance.PauseIngameMusic(false);
+        mainCamera.enabled = true;
 		
         Gamelogic.GameMode().ChangeState( GameMode.eState.inprogress );
 		

@@ -33,11 +33,11 @@ public class RemindPopupGUI : GUIPopup
         _vehicleId = vId;
         _weaponId = wId;
 
-        if (vId != Vehicle.eVehicleID.NONE)
+        if (vId != Vehicle.eVehicleID.None)
         {
             this.InitVehicle();
         }
-        else if (wId != Weapon.eWeaponID.NONE)
+        else if (wId != Weapon.eWeaponID.None)
         {
             this.InitWeapon();
         }
@@ -213,10 +213,10 @@ public class RemindPopupGUI : GUIPopup
 	void OnBuy()
 	{
 		SoundManager.Instance.PlayMenuButtonSound();
-        // The lock state is recomputed at press time. A locked vehicle is bought with cash and an
-        // unlocked one with coins.
+        // The lock state is recomputed at press time. A locked vehicle is bought early (at the
+        // doubled price shown) and an unlocked one at its normal price.
         bool locked = vehicle.vParams.unlockLevel > CGame.Instance.player.Level;
-        Player.eBuyType btype = locked ? Player.eBuyType.Cash : Player.eBuyType.Coin;
+        Player.eBuyType btype = locked ? Player.eBuyType.early : Player.eBuyType.normal;
         if (CGame.Instance.player.BuyVehicle(vehicle.vParams.ID, btype))
         {
             // The popup closes before the vehicle is selected and shared. The share dialog still

@@ -371,13 +371,13 @@ public partial class ResultsGUI : GUIMenu
         eLeaderboard leaderBoard = eLeaderboard.City_Distance;
         switch (Application.loadedLevel)
         {
-            case (int)CGame.eApplicationLevels.game2:
+            case (int)CGame.eApplicationLevels.game_desert:
                 leaderBoard = eLeaderboard.Desert_Score;
                 break;
-            case (int)CGame.eApplicationLevels.game1:
+            case (int)CGame.eApplicationLevels.game_city:
                 leaderBoard = eLeaderboard.City_Score;
                 break;
-            case (int)CGame.eApplicationLevels.game3:
+            case (int)CGame.eApplicationLevels.game_winter:
                 leaderBoard = eLeaderboard.Winter_Score;
                 break;
             default:
@@ -677,7 +677,7 @@ public partial class ResultsGUI : GUIMenu
                 if (l.Count > 0)
                 {
                     Vehicle.VehicleParams vp = l[UnityEngine.Random.Range(0, l.Count)];
-                    CGame.popupLayer.ShowSpecialOfferPopupGUI(vp.ID, Weapon.eWeaponID.None, vp.unlockLevel > CGame.Instance.player.Level ? Player.eBuyType.paintJob : Player.eBuyType.vehicle);
+                    CGame.popupLayer.ShowSpecialOfferPopupGUI(vp.ID, Weapon.eWeaponID.None, vp.unlockLevel > CGame.Instance.player.Level ? Player.eBuyType.special_offer_unlock_and_buy : Player.eBuyType.special_offer_buy);
                 }
             }
         }
@@ -714,7 +714,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 // Ignores releases that CGame rejects, for example a drag that ends on the button.
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
@@ -755,7 +755,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
                     return;
@@ -841,7 +841,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
                     return;
@@ -878,7 +878,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
                     return;
@@ -902,7 +902,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
                     return;
@@ -949,7 +949,7 @@ public partial class ResultsGUI : GUIMenu
         switch (ptr.evt)
         {
             case POINTER_INFO.INPUT_EVENT.TAP:
-            case POINTER_INFO.INPUT_EVENT.PRESS_UP:
+            case POINTER_INFO.INPUT_EVENT.RELEASE:
                 if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
                 {
                     return;

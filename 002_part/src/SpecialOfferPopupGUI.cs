@@ -39,10 +39,10 @@ public class SpecialOfferPopupGUI : GUIPopup
 
 		// The vehicle wins if both ids are set; with both NONE no preview is built and the labels
 		// keep their prefab text.
-		if( vId != Vehicle.eVehicleID.NONE )
+		if( vId != Vehicle.eVehicleID.None )
 			InitVehicle();
 		else
-		if( wId != Weapon.eWeaponID.NONE )
+		if( wId != Weapon.eWeaponID.None )
 			InitWeapon();
 
 		InitButtons();
@@ -210,7 +210,7 @@ public class SpecialOfferPopupGUI : GUIPopup
 	{
 		SoundManager.Instance.PlayMenuButtonSound();
 		// Nothing happens for weapon offers or vehicles already owned, beyond the button sound.
-		if( _vehicleId != Vehicle.eVehicleID.NONE && !CGame.Instance.player.HasVehicle(_vehicleId) )
+		if( _vehicleId != Vehicle.eVehicleID.None && !CGame.Instance.player.HasVehicle(_vehicleId) )
 		{
 			if( CGame.Instance.player.BuyVehicle( _vehicleId, _buyType ) )
 			{

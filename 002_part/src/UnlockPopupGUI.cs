@@ -45,13 +45,12 @@ public class UnlockPopupGUI : GUIPopup
 		
 		
 		
-		// Only one item is shown, picked in this order; PISTOL counts as "no weapon", so a pistol
-		// unlock falls through to the boost check.
-		if(vId != Vehicle.eVehicleID.NONE)
+		// Only one item is shown, picked in this order; None means "no item" of that kind.
+		if(vId != Vehicle.eVehicleID.None)
 			InitVehicle();
-		else if(wId != Weapon.eWeaponID.PISTOL)
+		else if(wId != Weapon.eWeaponID.None)
 			InitWeapon();
-		else if(pId != PerkItem.eID.NONE)
+		else if(pId != PerkItem.eID.none)
 			InitPerk();
 		
 		// Must run after the Init* calls above, because the second label reads the vehicle, weapon

@@ -173,8 +173,8 @@ public class WeaponInfoGUI : MonoBehaviour
 		
 		lbl_maxed.gameObject.SetActive(weaponUpgrade == Weapon.MAX_WEAPON_UPGRADE);
 		
-		// Ha a kiválasztott fegyver a pisztoll akkor ne mutasson semmit arról hogy upgradelhető 
-		if(_selectedWeaponParams.ID == Weapon.eWeaponID.PISTOL)
+		// "No weapon" shows nothing about upgrades.
+		if(_selectedWeaponParams.ID == Weapon.eWeaponID.None)
 		{
 			go_weapon_stats.SetActive(false);
 			btn_ammo_buy.gameObject.SetActive(false);
@@ -189,7 +189,7 @@ public class WeaponInfoGUI : MonoBehaviour
 			pb_upgrade_ammo_lvl.gameObject.SetActive(unlockedWeapon && weaponUpgrade != Weapon.MAX_WEAPON_UPGRADE);
 		}
 		
-		// Runs after the pistol branch above and can hide the ammo button again when the maximum
+		// Runs after the "no weapon" branch above and can hide the ammo button again when the maximum
 		// level is reached.
 		InitUpgradePriceComponents();
 		

@@ -81,7 +81,7 @@ public class WeaponPopupGUI : GUIPopup
 		
 		foreach (Weapon.WeaponParams wp in Weapon.weaponParams.Values)
 		{
-			if (wp != null && wp.ID != Weapon.WeaponType.UNKNOWN)
+			if (wp != null && wp.ID != Weapon.eWeaponID.None)
 				list.Add(wp);
 		}
 		
@@ -94,7 +94,7 @@ public class WeaponPopupGUI : GUIPopup
 		
 		foreach(Weapon.WeaponParams wp in list)
 		{
-			if (wp != null && wp.ID != Weapon.WeaponType.UNKNOWN)
+			if (wp != null && wp.ID != Weapon.eWeaponID.None)
 			{
 				WeaponInfoGUI wig = Instantiate(p_WeaponInfoGUI) as WeaponInfoGUI;
 				wig.transform.parent = this.transform;
