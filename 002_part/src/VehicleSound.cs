@@ -87,6 +87,7 @@ public class VehicleSound : MonoBehaviour
 	public static void PauseAll(bool pause)
 	{
 		paused = pause;
+		all.RemoveAll(s => s == null);
 		foreach (VehicleSound s in all)
 		{
 			if (!s.running)
@@ -101,6 +102,7 @@ public class VehicleSound : MonoBehaviour
 	public static void MuteAll(bool mute)
 	{
 		muted = mute;
+		all.RemoveAll(s => s == null);
 		foreach (VehicleSound s in all)
 			s.engineSource.mute = mute;
 	}

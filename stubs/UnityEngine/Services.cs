@@ -61,6 +61,9 @@ namespace UnityEngine
 
         // Null GameObject/Component fields of a placeholder get a blank child of their own (not for a type on the path);
         // null arrays and lists become empty ones, as the engine reads them.
+        // A field that in the game points at a separate prefab (named "p_..." or containing "prefab", any case) gets
+        // instead a template of its own, as Resources.Load makes them (not live), at the path "DeclaringType/field";
+        // the host may register a builder for that path.
         static void Fill(Component c, List<Type> path)
         {
             foreach (var f in Engine.Fields(c.GetType()))
@@ -69,6 +72,11 @@ namespace UnityEngine
                 if (f.GetValue(c) == null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
                     f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
+                if (ReferenceEquals(f.GetValue(c), null) && (f.Name.StartsWith("p_") || f.Name.ToLowerInvariant().Contains("prefab")))
+                {
+                    f.SetValue(c, Load(f.DeclaringType.Name + "/" + f.Name, t));
+                    continue;
+                }
                 if (!ReferenceEquals(f.GetValue(c), null) || (t != typeof(Transform) && t != typeof(GameObject) && path.Contains(t))) continue;
                 var child = new GameObject(f.Name);
                 child.transform.SetParentKeepLocal(c.transform);
