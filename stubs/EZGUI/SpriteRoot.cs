@@ -2,6 +2,8 @@
 // There is no mesh: size, colour and UV rectangle are kept as set.
 using UnityEngine;
 
+// As in the toolkit, a sprite is drawn by a mesh renderer on its own object.
+[RequireComponent(typeof(MeshRenderer))]
 public class SpriteRoot : MonoBehaviour
 {
 	public float width;

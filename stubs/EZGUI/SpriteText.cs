@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+// As in the toolkit, the text is drawn by a mesh renderer on its own object.
+[RequireComponent(typeof(MeshRenderer))]
 public class SpriteText : MonoBehaviour
 {
 	public enum Anchor_Pos

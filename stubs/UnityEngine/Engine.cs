@@ -48,6 +48,8 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(int index, string name, Action build) { scenes[index] = new KeyValuePair<string, Action>(name, build); }
+        // The scene the player starts in: loaded at once like LoadLevel, but, as in the engine, without OnLevelWasLoaded.
+        public static void StartScene(int index) { Load(index, null, false); }
         public static void RegisterAsset(string path, Action<GameObject> build) { assetBuilders[path] = build; }
 
         public static void Frame()
@@ -377,7 +379,7 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static void Load(int index, AsyncOperation additive)
+        internal static void Load(int index, AsyncOperation additive, bool sendLoaded = true)
         {
             KeyValuePair<string, Action> scene;
             if (!scenes.TryGetValue(index, out scene))
@@ -398,8 +400,8 @@ namespace UnityEngine
             finally { holding--; }
             foreach (GameObject g in live.ToArray())
                 if (!g.destroyed && g.transform.parent == null) RefreshTree(g);
-            if (additive == null) SendAll("OnLevelWasLoaded", index);
-            else additive.isDone = true;
+            if (additive != null) additive.isDone = true;
+            else if (sendLoaded) SendAll("OnLevelWasLoaded", index);
         }
 
         internal static int SceneIndex(string name)

@@ -72,7 +72,7 @@ namespace UnityEngine
                 if (f.GetValue(c) == null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
                     f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
-                if (ReferenceEquals(f.GetValue(c), null) && (f.Name.StartsWith("p_") || f.Name.ToLowerInvariant().Contains("prefab")))
+                if (ReferenceEquals(f.GetValue(c), null) && (f.Name.ToLowerInvariant().StartsWith("p_") || f.Name.ToLowerInvariant().Contains("prefab")))
                 {
                     f.SetValue(c, Load(f.DeclaringType.Name + "/" + f.Name, t));
                     continue;

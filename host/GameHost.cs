@@ -1,0 +1,320 @@
+// The start: does the engine's part for the game on the engine stand-in. It registers the scenes
+// (0 splash, 1 garage, 2-4 the maps) and the few assets whose code needs more than a blank
+// placeholder, loads scene 0 and runs frames, and drives the game by typed commands, reading the
+// screen back as text. The tests reuse it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public static class GameHost
+{
+    // Game time a command gets to settle before the screen is read, and the bound on the start.
+    const float SettleSeconds = 0.5f;
+    const float StartSeconds = 30f;
+
+    // The parts of the GUI prefabs that the code plays animations on.
+    static readonly string[] animatedParts = { "ps_bgr", "btn_bgr", "go_top_comps", "go_bottom_comps", "go_left_comps", "go_right_comps",
+        "ps_score", "lbl_damagetaken", "lbl_plusscore", "go_speed_comp", "fx_revive",
+        "ps_new_record_distance", "ps_new_record_kills", "ps_new_record_combo" };
+
+    // The buttons whose code sets a notification badge through their ZButton.
+    static readonly string[] badgeButtons = { "btn_weapon_select", "btn_garage" };
+
+    // The GUI screens loaded from Resources by name (MenuLayer, PopupLayer); the rest are their p_ prefab fields.
+    static readonly string[] screens = { "MainMenuGUI", "GarageGUI", "OptionsGUI", "DailyBonusGUI", "MapGUI", "Check18GUI", "CloudCheckGUI",
+        "SpecialOfferPopupGUI", "OfferDoubleCashGUI", "OfferGoPremiumGUI", "TutorialGUI", "GameCreditsGUI", "OfferFacebookLikeGUI",
+        "QuitPopupGUI", "WhatsNewGUI", "UserStatisticGUI" };
+
+    // ---- the start ----
+
+    /// <summary>A fresh engine, the scenes and assets registered, scene 0 loaded and run until the main
+    /// menu is up (or StartSeconds of game time passed). Answers whether the main menu is up.</summary>
+    public static bool Start()
+    {
+        Engine.Reset();
+        Engine.RegisterScene(0, "Splash", BuildSplash);
+        Engine.RegisterScene(1, "Garage", () => BuildLevel(true));
+        Engine.RegisterScene(2, "game_city", () => BuildLevel(false));
+        Engine.RegisterScene(3, "game_desert", () => BuildLevel(false));
+        Engine.RegisterScene(4, "game_winter", () => BuildLevel(false));
+        RegisterAssets();
+        Engine.StartScene(0);
+        for (int frame = 0; frame < StartSeconds * 60 && !MainMenuUp(); frame++) Engine.Frame();
+        Wait(SettleSeconds);
+        return MainMenuUp();
+    }
+
+    static bool MainMenuUp()
+    {
+        // A popup on top (18+ check, what's new) may keep the menu hidden and not yet started.
+        return Splash.instance == null && CGame.menuLayer != null && CGame.menuLayer.GetComponentsInChildren<MainMenuGUI>(true).Length > 0;
+    }
+
+    static GameObject Make(string name, params Type[] components)
+    {
+        var g = new GameObject(name);
+        foreach (Type t in components) g.AddComponent(t);
+        return g;
+    }
+
+    // Scene 0: the splash with its camera and its two logo planes, and the sound manager, which
+    // stays for the whole game (DontDestroyOnLoad).
+    static void BuildSplash()
+    {
+        Splash splash = Make("Splash", typeof(Camera), typeof(Splash)).GetComponent<Splash>();
+        splash.camera = splash.GetComponent<Camera>();
+        splash.zenneZaPlane = Make("zenneZaPlane", typeof(MeshRenderer)).GetComponent<Renderer>();
+        splash.garvivioPlane = Make("garvivioPlane", typeof(MeshRenderer)).GetComponent<Renderer>();
+
+        SoundManager sound = Make("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
+        for (SoundManager.eSounds s = 0; s < SoundManager.eSounds.Count; s++) sound.sounds.Add(new AudioClip { name = s.ToString() });
+        sound.Sound2dSource = new GameObject("Sound2dSource");
+        sound.Sound2dSource.transform.parent = sound.transform;
+    }
+
+    // Scenes 1-4: what CGame and the code of the garage or of a map look up. CGame is made before the
+    // scripts whose Awake reads its player (CameraLogic, ParticleManager), so it wakes first.
+    static void BuildLevel(bool garage)
+    {
+        Camera guiCamera = Make("GUICamera", typeof(Camera)).GetComponent<Camera>();
+        Make("Localization", typeof(Localization));
+        CGame game = Make("CGame", typeof(CGame), typeof(UIManager)).GetComponent<CGame>();
+        game.GUICamera = guiCamera;
+        game.p_menuLayer = Resources.Load<MenuLayer>("MenuLayer");
+        game.p_popupLayer = Resources.Load<PopupLayer>("PopupLayer");
+        Make("Storage", typeof(Storage));
+        Make("TimerManager", typeof(TimerManager));
+        Make("UController", typeof(UController));
+        Make("LocalNotification", typeof(LocalNotification));
+
+        GameObject mainCamera = Make("Main Camera", typeof(Camera), typeof(ZBlur), garage ? typeof(GarageCamera) : typeof(CameraLogic));
+        mainCamera.tag = "MainCamera";
+        if (garage)
+        {
+            Make("3DScene", typeof(GarageScene));
+            return;
+        }
+        Gamelogic logic = Make("Gamelogic", typeof(Gamelogic)).GetComponent<Gamelogic>();
+        logic.StartGameScenePrefab = Resources.Load<StartGameScene>("StartGameScene").gameObject;
+        Make("RoadGenerator", typeof(RoadGenerator));
+        Make("RoadObjectGenerator", typeof(RoadObjectGenerator));
+        Make("RoadControll", typeof(RoadControll));
+        ParticleManager particles = Make("ParticleManager", typeof(ParticleManager)).GetComponent<ParticleManager>();
+        for (ParticleManager.eParticleType p = 0; p < ParticleManager.eParticleType.Max; p++)
+        {
+            GameObject fx = Resources.Load<ParticleSystem>(p.ToString()).gameObject;
+            particles.particles.Add(new ParticleItem { particleHigh = fx, particleLow = fx, poolDepth = 1 });
+        }
+    }
+
+    // The assets whose code needs more than a blank placeholder.
+    static void RegisterAssets()
+    {
+        // A vehicle prefab knows its id and has the centre of mass as a child.
+        for (Vehicle.eVehicleID id = Vehicle.eVehicleID.OldCar; id <= Vehicle.eVehicleID.Car10; id++)
+        {
+            Vehicle.eVehicleID vehicle = id;
+            Engine.RegisterAsset("Vehicle_" + (id == Vehicle.eVehicleID.Hotrod ? "HotRod" : id.ToString()), g =>
+            {
+                g.GetComponent<Vehicle>().type = vehicle;
+                Child(g, "CenterOfMass");
+            });
+        }
+        foreach (string screen in screens) Engine.RegisterAsset(screen, Gui);
+        foreach (Type layer in new[] { typeof(MenuLayer), typeof(PopupLayer) })
+            foreach (var f in layer.GetFields())
+                if (f.Name.StartsWith("p_")) Engine.RegisterAsset(layer.Name + "/" + f.Name, Gui);
+        // The HUD's revive offer is one group that the HUD shows and hides.
+        Engine.RegisterAsset("MenuLayer/p_HUD_p", g =>
+        {
+            Gui(g);
+            Transform group = g.transform.Find("go_revive_comps");
+            foreach (Transform part in g.transform)
+                if (part.name.Contains("revive") && part != group) part.parent = group;
+        });
+        // The level-up popup plays its own sound.
+        Engine.RegisterAsset("PopupLayer/p_levelUpGUI_p", g => { Gui(g); g.AddComponent<AudioSource>(); });
+        // The backdrop behind every popup is a button sprite drawn with the blurred 3D view.
+        Engine.RegisterAsset("GUIPopup/blackBGPrefab", g => g.AddComponent<UIButton>());
+        // The map list: one tile per map.
+        Engine.RegisterAsset("MapGUI", g =>
+        {
+            Gui(g);
+            foreach (Map.eMapId id in new[] { Map.eMapId.desert, Map.eMapId.city, Map.eMapId.winter })
+                g.GetComponent<MapGUI>().p_mapItemGUIs.Add(Resources.Load<MapItemGUI>("MapItemGUI_" + id));
+        });
+        foreach (Map.eMapId id in new[] { Map.eMapId.desert, Map.eMapId.city, Map.eMapId.winter })
+            Engine.RegisterAsset("MapItemGUI_" + id, g => { ListItem(g); g.GetComponent<MapItemGUI>().MapId = id; });
+        foreach (string item in new[] { "GameCreditsGUI/p_GameCreditsTitle", "GameCreditsGUI/p_GameCreditsName", "GameCreditsGUI/p_GameCreditsStartEmpty",
+            "GameCreditsGUI/p_GameCreditsEmpty", "ResultsGUI/p_resultsFriendGUI", "IAPScreenGUI/p_IAPScreenGUIItem", "WhatsNewGUI/p_WhatsNewItemGUI" })
+            Engine.RegisterAsset(item, ListItem);
+    }
+
+    static void Child(GameObject parent, string name) { new GameObject(name).transform.parent = parent.transform; }
+
+    // A UIScrollList item: its container and the sprite that gives its height.
+    static void ListItem(GameObject g)
+    {
+        g.AddComponent<UIListItemContainer>();
+        if (g.GetComponent<SpriteRoot>() == null) g.AddComponent<PackedSprite>();
+    }
+
+    // A GUI screen: its animated parts get their Animation, its badge buttons their ZButton.
+    static void Gui(GameObject g)
+    {
+        if (Array.IndexOf(animatedParts, g.name) >= 0 && g.GetComponent<Animation>() == null) g.AddComponent<Animation>();
+        if (Array.IndexOf(badgeButtons, g.name) >= 0 && g.GetComponent<ZButton>() == null) g.AddComponent<ZButton>();
+        foreach (Transform child in g.transform) Gui(child.gameObject);
+    }
+
+    // ---- the screen ----
+
+    // The open GUI layers, bottom first: the menus, then the popups by depth (the top one is nearest).
+    static List<GUILayer> Layers()
+    {
+        var open = GUILayer.layers.FindAll(l => l != null && l.gameObject.activeInHierarchy);
+        var menus = open.FindAll(l => !(l is GUIPopup));
+        var popups = open.FindAll(l => l is GUIPopup);
+        popups.Sort((a, b) => b.transform.localPosition.z.CompareTo(a.transform.localPosition.z));
+        menus.AddRange(popups);
+        return menus;
+    }
+
+    /// <summary>The screen as text: each open menu and popup, top last, with its visible labels and buttons.</summary>
+    public static string Screen()
+    {
+        var text = new StringBuilder();
+        if (Splash.instance != null) text.Append("== Splash ==\n");
+        foreach (GUILayer layer in Layers())
+        {
+            text.Append("== ").Append(layer.GetType().Name).Append(" ==\n");
+            var buttonTexts = new List<SpriteText>();
+            UIButton[] buttons = layer.GetComponentsInChildren<UIButton>();
+            foreach (UIButton button in buttons)
+            {
+                if (button.name.StartsWith("blackBGPrefab")) continue;  // the backdrop behind a popup
+                if (button.spriteText != null) buttonTexts.Add(button.spriteText);
+                string label = Plain(button.Text);
+                text.Append("  [").Append(ButtonName(button, buttons)).Append("]").Append(label.Length > 0 ? " " + label : "").Append('\n');
+            }
+            foreach (SpriteText label in layer.GetComponentsInChildren<SpriteText>())
+            {
+                string shown = Plain(label.guiText != null ? label.guiText.text : label.Text);
+                if (shown.Length > 0 && !buttonTexts.Contains(label)) text.Append("  ").Append(label.name).Append(": ").Append(shown).Append('\n');
+            }
+        }
+        return text.ToString();
+    }
+
+    // A button's name, or "parent/name" where several buttons of the layer share the name (the items of a list),
+    // numbered "parent/name#N" where that is not enough either.
+    static string ButtonName(UIButton button, UIButton[] buttons)
+    {
+        if (Array.FindAll(buttons, b => b.name == button.name).Length < 2) return button.name;
+        string name = button.transform.parent.name.Replace("(Clone)", "") + "/" + button.name;
+        UIButton[] same = Array.FindAll(buttons, b => b.name == button.name && b.transform.parent.name == button.transform.parent.name);
+        return same.Length < 2 ? name : name + "#" + (Array.IndexOf(same, button) + 1);
+    }
+
+    // Without the colour tags ("<color=...>", "</color>", "[#RRGGBB]") and on one line.
+    static string Plain(string s)
+    {
+        return Regex.Replace(s ?? "", @"</?color[^>]*>|\[#[0-9A-Fa-f]{6}\]", "").Replace("\n", " / ").Trim();
+    }
+
+    // ---- input ----
+
+    /// <summary>Taps the visible button named NAME (or "parent/name" as the screen shows it), searching from the
+    /// top layer down; false when there is none or it takes no tap (disabled, input blocked).</summary>
+    public static bool Tap(string name)
+    {
+        UIButton button = FindButton(name);
+        if (button == null) return false;
+        bool taken = true;
+        // A script's exception is logged and the game goes on, as in the engine.
+        try { taken = button.SimulateTap(); }
+        catch (Exception e) { Debug.LogException(e); }
+        Wait(SettleSeconds);
+        return taken;
+    }
+
+    static UIButton FindButton(string name)
+    {
+        var layers = Layers();
+        for (int i = layers.Count - 1; i >= 0; i--)
+        {
+            UIButton[] buttons = layers[i].GetComponentsInChildren<UIButton>();
+            foreach (UIButton button in buttons)
+                if (button.name == name || ButtonName(button, buttons) == name) return button;
+        }
+        return null;
+    }
+
+    public static void Wait(float seconds) { Engine.RunSeconds(seconds); }
+
+    /// <summary>A key pressed for a frame (Escape is the device's back button); false for an unknown key.</summary>
+    public static bool Key(string name)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(name, true, out key) || !Enum.IsDefined(typeof(KeyCode), key)) return false;
+        Input.SimulateKeyDown(key);
+        Wait(SettleSeconds);
+        return true;
+    }
+
+    /// <summary>A finger down (or moved) at screen point (x, y), y up from the bottom; it stays down until Release.</summary>
+    public static void Touch(float x, float y)
+    {
+        Input.SimulateTouch(x, y);
+        Wait(SettleSeconds);
+    }
+
+    public static void Release()
+    {
+        Input.SimulateRelease();
+        Wait(SettleSeconds);
+    }
+
+    // ---- typed commands ----
+
+    /// <summary>Carries out one typed command; answers the screen, or one line saying why it could not.</summary>
+    public static string Execute(string commandLine)
+    {
+        string[] words = commandLine.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return Screen();
+        string command = words[0].ToLowerInvariant();
+        float x, y;
+        switch (command)
+        {
+            case "tap":
+                if (words.Length != 2) return "usage: tap NAME\n";
+                if (FindButton(words[1]) == null) return "no button " + words[1] + " on the screen\n";
+                return Tap(words[1]) ? Screen() : "button " + words[1] + " takes no tap now (disabled or input blocked)\n";
+            case "wait":
+                if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || x < 0) return "usage: wait SECONDS\n";
+                Wait(x);
+                return Screen();
+            case "key":
+                if (words.Length != 2) return "usage: key NAME\n";
+                return Key(words[1]) ? Screen() : "no key " + words[1] + "\n";
+            case "touch":
+                if (words.Length != 3 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                    || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) return "usage: touch X Y\n";
+                Touch(x, y);
+                return Screen();
+            case "release":
+                Release();
+                return Screen();
+            case "screen":
+                return Screen();
+            case "quit":
+                Application.Quit();
+                return "";
+            default:
+                return "unknown command " + words[0] + " (tap NAME, wait SECONDS, key NAME, touch X Y, release, screen, quit)\n";
+        }
+    }
+}
