@@ -31,7 +31,7 @@ public class RoadObjectGenerator : MonoBehaviour {
 	private List<RoadObject> roadObjectList = new List<RoadObject>();
 	private List<RoadObjectToGenerate> roadObjectsToGenerate = new List<RoadObjectToGenerate>();
 	
-	public List<ObjectPoolItem> objectPoolItems = new List<ObjectPoolItem>();
+	public List<ObjectPoolItem> objectPoolItems;
 	public Transform poolObject;
 	public Transform globalPatternsParent;
 	public bool useGlobalPatterns = true;

@@ -25,6 +25,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // As when the program ends: the live objects get their OnDisable/OnDestroy first.
+            foreach (GameObject g in live.ToArray()) if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
             foreach (GameObject g in live) Forget(g);
             foreach (GameObject g in Resources.templates.Values) Forget(g);
             foreach (Object asset in Resources.assets.Values) asset.destroyed = true;

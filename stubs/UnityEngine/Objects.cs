@@ -92,6 +92,7 @@ namespace UnityEngine
             foreach (Type req in Engine.Required(type))
                 if (req != type && GetComponent(req) == null) AddComponent(req);
             Component c = Attach((Component)Activator.CreateInstance(type, true));
+            Resources.EmptyCollections(c);
             Engine.Refresh(c);
             return c;
         }

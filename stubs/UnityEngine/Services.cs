@@ -59,8 +59,7 @@ namespace UnityEngine
             finally { Engine.makingAssets--; }
         }
 
-        // Null GameObject/Component fields of a placeholder get a blank child of their own (not for a type on the path);
-        // null arrays and lists become empty ones, as the engine reads them.
+        // Null GameObject/Component fields of a placeholder get a blank child of their own (not for a type on the path).
         // A field that in the game points at a separate prefab (named "p_..." or containing "prefab", any case) gets
         // instead a template of its own, as Resources.Load makes them (not live), at the path "DeclaringType/field";
         // the host may register a builder for that path.
@@ -69,8 +68,6 @@ namespace UnityEngine
             foreach (var f in Engine.Fields(c.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(c) == null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
-                    f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) || t.IsAbstract) continue;
                 if (ReferenceEquals(f.GetValue(c), null) && (f.Name.ToLowerInvariant().StartsWith("p_") || f.Name.ToLowerInvariant().Contains("prefab")))
                 {
@@ -83,6 +80,17 @@ namespace UnityEngine
                 Component added = t == typeof(GameObject) || t == typeof(Transform) ? child.transform : child.AddComponent(t);
                 f.SetValue(c, t == typeof(GameObject) ? (object)child : added);
                 foreach (Component each in child.components.ToArray()) Fill(each, new List<Type>(path) { t });
+            }
+        }
+
+        // Null serialized arrays and lists of a new component become empty ones, as the engine's serializer makes them.
+        internal static void EmptyCollections(Component c)
+        {
+            foreach (var f in Engine.Fields(c.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(c) == null && (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+                    f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
             }
         }
 
