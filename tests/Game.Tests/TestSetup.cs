@@ -20,3 +20,30 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    /// <summary>The game started as the start command starts it, up to its main menu.</summary>
+    public abstract class HostTest : EngineTest
+    {
+        protected HostTest()
+        {
+            Xunit.Assert.True(GameHost.Start(), "the main menu did not come up");
+        }
+
+        protected static Player player { get { return CGame.Instance.player; } }
+
+        /// <summary>Answers the popups of a first start (what's new, the 18+ check) with OK.</summary>
+        protected static void SkipFirstStartPopups()
+        {
+            while (GameHost.Screen().Contains("== WhatsNewGUI ==") || GameHost.Screen().Contains("== Check18GUI =="))
+                Tap("btn_ok");
+        }
+
+        /// <summary>Taps a visible button; the test fails when there is none or it takes no tap.</summary>
+        protected static void Tap(string name)
+        {
+            Xunit.Assert.True(GameHost.Tap(name), "could not tap " + name + " on:\n" + GameHost.Screen());
+        }
+    }
+}
