@@ -217,7 +217,7 @@ public class Vehicle : MonoBehaviour
 			Destroy(weapon.gameObject);
 		weapon = null;
 		Weapon.eWeaponID id = CGame.Instance.player.SelectedWeaponID;
-		if (id == Weapon.eWeaponID.None || !CGame.Instance.player.HasWeapon(id))
+		if (id == Weapon.eWeaponID.None)
 			return;
 		weapon = Instantiate(CGame.Instance.GetWeaponPrefab(id)) as Weapon;
 		weapon.transform.parent = weaponParent;
@@ -227,11 +227,10 @@ public class Vehicle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// After a level-up: weapons of the new level are given and the selected one is mounted again.
+	/// After a level-up: the selected weapon is mounted again.
 	/// </summary>
 	public void UpdateAvailableWeapons()
 	{
-		CGame.Instance.player.RefreshUnlockedWeapons();
 		InitWeapon();
 	}
 
