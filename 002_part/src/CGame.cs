@@ -248,7 +248,7 @@ public class CGame : MonoBehaviour
 		if (level != eApplicationLevels.garage)
 			StartGameModeGUI.timesShownSinceSceneLoad = 0;
 		
-		QualitySetter.Clear();
+		SetQuality.Clear();
 		
 		switch(level)
 		{
