@@ -35,6 +35,7 @@ public static class GameHost
     public static bool Start()
     {
         Engine.Reset();
+        CGame.lastGarageMenu = 0;  // fresh as in a new process: the garage scene opens on the main menu
         Engine.RegisterScene(0, "Splash", BuildSplash);
         Engine.RegisterScene(1, "Garage", () => BuildLevel(true));
         Engine.RegisterScene(2, "game_city", () => BuildLevel(false));
@@ -134,6 +135,14 @@ public static class GameHost
             Transform group = g.transform.Find("go_revive_comps");
             foreach (Transform part in g.transform)
                 if (part.name.Contains("revive") && part != group) part.parent = group;
+        });
+        // The early unlock sits on the lock overlay, which the garage hides for unlocked vehicles.
+        Engine.RegisterAsset("GarageGUI", g =>
+        {
+            Gui(g);
+            Transform overlay = g.transform.Find("btn_lock");
+            foreach (string part in new[] { "btn_early_unlock_vehicle", "lbl_early_unlock_vehicle_price", "lbl_early_unlock_vehicle_title" })
+                g.transform.Find(part).parent = overlay;
         });
         // The level-up popup plays its own sound.
         Engine.RegisterAsset("PopupLayer/p_levelUpGUI_p", g => { Gui(g); g.AddComponent<AudioSource>(); });

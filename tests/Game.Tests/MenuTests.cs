@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 4 (tutorials, the back button, the info popup) and issue 2 (Map.BuyMap) through the menus.
+    public class MenuTests : HostTest
+    {
+        public MenuTests() { SkipFirstStartPopups(); }
+
+        static bool ArrowOn(UIButton button) { return button.transform.Find("TutorialArrow(Clone)") != null; }
+
+        [Fact]
+        public void GarageTutorialIsShownUntilDoneAndNotAgain()
+        {
+            Tap("btn_play");
+            Assert.True(ArrowOn(CGame.menuLayer.GetComponentsInChildren<GarageGUI>()[0].btn_play));
+            Tap("btn_back");  // leaving takes the arrows away, the tutorial stays open
+            Tap("btn_play");
+            Assert.True(ArrowOn(CGame.menuLayer.GetComponentsInChildren<GarageGUI>()[0].btn_play));
+
+            Tap("btn_play");  // drive: the tutorial is done, the map list opens
+            Assert.Contains("== MapGUI ==", GameHost.Screen());
+            Tap("btn_back");
+            Assert.False(ArrowOn(CGame.menuLayer.GetComponentsInChildren<GarageGUI>()[0].btn_play));
+        }
+
+        [Fact]
+        public void BackClosesThePopupOnTopAndTheMenuBelowStays()
+        {
+            Tap("btn_moregames");  // offline: the "no internet" popup over the main menu
+            GameHost.Key("Escape");
+            Assert.Equal("== MainMenuGUI ==", GameHost.Screen().Split('\n')[0]);
+            Assert.DoesNotContain("Popup", GameHost.Screen());
+        }
+
+        [Fact]
+        public void InfoPopupShowsItsTextAndOkClosesIt()
+        {
+            Tap("btn_moregames");
+            Assert.StartsWith("== InfoPopupGUI ==", GameHost.Screen());
+            Assert.Contains("lbl_text: " + Localization.Localize("POPUP_no_internet"), GameHost.Screen());
+            Tap("btn_ok");
+            Assert.StartsWith("== MainMenuGUI ==", GameHost.Screen());
+            Assert.False(CGame.popupLayer.HasPopup());
+        }
+
+        [Fact]
+        public void OptionsLanguageButtonMovesToTheNextLanguage()
+        {
+            Tap("btn_options");
+            Tap("btn_change_language");
+            Assert.Equal(Language.eLanguage.German, Localization.Instance.CurrentLanguageId);
+            Assert.Contains("[btn_change_language] Deutsch\n", GameHost.Screen());
+            Assert.Contains("[btn_moregames] More games\n", GameHost.Screen());  // relabelled, English where German has no text
+        }
+
+        [Fact]
+        public void MapIsBoughtOnlyWithEnoughCash()
+        {
+            Tap("btn_play");
+            Tap("btn_play");
+            Tap("MapItemGUI_city/btn_bgr");
+            Assert.StartsWith("== NotEnoughMoneyGUI ==", GameHost.Screen());
+            Assert.False(Map.GetMap(Map.eMapId.city).IsUnlocked);
+            Tap("btn_ok");
+
+            player.Cash = 15001;
+            Tap("MapItemGUI_city/btn_bgr");
+            Assert.True(Map.GetMap(Map.eMapId.city).IsUnlocked);
+            Assert.Equal(1, player.Cash);
+            Tap("btn_cancel");  // the share offer
+            Assert.StartsWith("== MapGUI ==", GameHost.Screen());
+            Assert.DoesNotContain("15,000", GameHost.Screen());
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Issue 8: the popups that the one-name and slip mends let work.
+    public class PopupTests : HostTest
+    {
+        public PopupTests() { SkipFirstStartPopups(); }
+
+        [Fact]
+        public void SpecialOfferShowsTheDiscountedPriceAndSellsAtIt()
+        {
+            // The offer of a car bought at its level (price 4000), then of one unlocked early too (2 x 4000).
+            CGame.popupLayer.ShowSpecialOfferPopupGUI(Vehicle.eVehicleID.Jeep, Weapon.eWeaponID.None, Player.eBuyType.special_offer_buy);
+            GameHost.Wait(0.5f);
+            Assert.Contains("lbl_value: 2,000\n", GameHost.Screen());
+            Assert.Contains("lbl_original_value: 4,000\n", GameHost.Screen());
+            Tap("btn_cancel");
+
+            CGame.popupLayer.ShowSpecialOfferPopupGUI(Vehicle.eVehicleID.Jeep, Weapon.eWeaponID.None, Player.eBuyType.special_offer_unlock_and_buy);
+            GameHost.Wait(0.5f);
+            Assert.Contains("lbl_value: 4,000\n", GameHost.Screen());
+            Assert.Contains("lbl_original_value: 8,000\n", GameHost.Screen());
+            player.Cash = 4000;
+            Tap("btn_buynow");
+            Assert.True(player.HasVehicle(Vehicle.eVehicleID.Jeep));
+            Assert.Equal(0, player.Cash);
+        }
+
+        [Fact]
+        public void PerkUnlockPopupOpensWithoutAWeapon()
+        {
+            CGame.popupLayer.ShowUnlockPopupGUI("New boost", Vehicle.eVehicleID.None, Weapon.eWeaponID.None, PerkItem.eID.rage);
+            GameHost.Wait(0.5f);
+            string screen = GameHost.Screen();
+            Assert.StartsWith("== UnlockPopupGUI ==", screen);
+            Assert.Contains("lbl_text2: " + PerkItem.GetPerkItem(PerkItem.eID.rage).Name.ToUpper() + "\n", screen);
+            Assert.DoesNotContain("btn_buy", screen);
+            Tap("btn_ok");
+            Assert.StartsWith("== MainMenuGUI ==", GameHost.Screen());
+        }
+
+        [Fact]
+        public void BackAfterTheStoreClosedReachesTheScreenBelow()
+        {
+            Tap("btn_play");
+            Tap("btn_iap");
+            Assert.StartsWith("== IAPScreenGUI ==", GameHost.Screen());
+            Tap("btn_back");
+            GameHost.Key("Escape");  // the garage goes back to the main menu
+            Assert.StartsWith("== MainMenuGUI ==", GameHost.Screen());
+            // The closed store neither stays in the layers nor answers (its back would turn the menu's camera on).
+            Assert.DoesNotContain(GUILayer.layers, l => l is IAPScreenGUI);
+            Assert.False(MenuLayer.mainCamera.enabled);
+        }
+    }
+}
