@@ -124,6 +124,16 @@ public static class GameHost
                 Child(g, "CenterOfMass");
             });
         }
+        // A weapon prefab knows its id and its fire sound.
+        var fire = new Dictionary<Weapon.eWeaponID, SoundManager.eSounds> { { Weapon.eWeaponID.MachineGun, SoundManager.eSounds.Ingame_MachineGun_Shoot },
+            { Weapon.eWeaponID.ShotGun, SoundManager.eSounds.Ingame_ShotGun_Shoot }, { Weapon.eWeaponID.RocketLauncher, SoundManager.eSounds.Ingame_Missile_Shoot },
+            { Weapon.eWeaponID.FlameThrower, SoundManager.eSounds.Ingame_FlameThrower_Shoot } };
+        foreach (var weapon in fire)
+            Engine.RegisterAsset("Weapon_" + weapon.Key, g =>
+            {
+                g.GetComponent<Weapon>().ID = weapon.Key;
+                g.GetComponent<Weapon>().SFX_fire = new[] { weapon.Value };
+            });
         foreach (string screen in screens) Engine.RegisterAsset(screen, Gui);
         foreach (Type layer in new[] { typeof(MenuLayer), typeof(PopupLayer) })
             foreach (var f in layer.GetFields())
@@ -132,6 +142,7 @@ public static class GameHost
         Engine.RegisterAsset("MenuLayer/p_HUD_p", g =>
         {
             Gui(g);
+            g.transform.Find("go_comboRank").gameObject.AddComponent<MeshRenderer>();
             Transform group = g.transform.Find("go_revive_comps");
             foreach (Transform part in g.transform)
                 if (part.name.Contains("revive") && part != group) part.parent = group;

@@ -31,6 +31,8 @@ public class VehicleSound : MonoBehaviour
 		engineSource.loop = true;
 		engineSource.mute = muted;
 		all.Add(this);
+		// A new car starts on a running game: leaving a paused run (restart, garage) never resumed it.
+		paused = false;
 	}
 
 	void OnDestroy()

@@ -1,0 +1,57 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The second results screen (ResultsGUI) after a run on the desert map ran out of fuel.</summary>
+    public class ResultsTests : HostTest
+    {
+        static void DriveToResults()
+        {
+            SkipFirstStartPopups();
+            player.IngameTutorialStart = player.IngameTutorialSteering = true;
+            Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
+            Tap("btn_start");
+            GameHost.Wait(60);
+            Assert.Equal(0, player.Cash);
+            Tap("btn_continue");
+        }
+
+        // The run's cash: 0.075 a metre (no coins picked up, the old car has no cash bonus).
+        static int CashReward { get { return Mathf.FloorToInt(player.DistanceRecord * 0.075f); } }
+
+        [Fact]
+        public void TheRunsCashIsPaidOnceAndItsScoreShown()
+        {
+            DriveToResults();
+            GameHost.Wait(10);
+            string screen = GameHost.Screen();
+            Assert.Contains("== ResultsGUI ==", screen);
+            Assert.Contains("[btn_restart]", screen);
+            Assert.True(CashReward > 50, "cash " + CashReward);
+            Assert.Equal(CashReward, player.Cash);
+            Assert.Contains("lbl_cash_val: " + Util.FormatCash(CashReward), screen);
+            Assert.Contains("lbl_score_val: " + Util.FormatCash(player.HiScore), screen);
+            Assert.Contains("lbl_newhiscore:", screen);
+            GameHost.Wait(10);
+            Assert.Equal(CashReward, player.Cash);
+        }
+
+        [Fact]
+        public void ATapWhileTheCashCountsInPaysTheRestAtOnce()
+        {
+            DriveToResults();
+            for (int i = 0; i < 600 && player.Cash == 0; i++) Engine.Frame();
+            Assert.InRange(player.Cash, 1, CashReward - 1);
+            Input.SimulateTouch(500, 300);
+            Engine.Frame();
+            Input.SimulateRelease();
+            Engine.RunFrames(3);
+            Assert.Equal(CashReward, player.Cash);
+            Assert.Contains("lbl_score_val: " + Util.FormatCash(player.HiScore), GameHost.Screen());
+            GameHost.Wait(10);
+            Assert.Equal(CashReward, player.Cash);
+            Assert.Contains("[btn_restart]", GameHost.Screen());
+        }
+    }
+}
