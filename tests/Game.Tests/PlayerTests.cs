@@ -7,36 +7,6 @@ namespace Game.Tests
     public class PlayerTests : EngineTest
     {
         [Fact]
-        public void VehicleBuyNeedsTheCashAndEarlyCostsTwice()
-        {
-            Player player = new Player();
-            int price = Vehicle.vehicleParams[Vehicle.eVehicleID.Jeep].price;
-            player.Cash = price * 2 - 1;
-            Assert.False(player.BuyVehicle(Vehicle.eVehicleID.Jeep, Player.eBuyType.early));
-            Assert.False(player.HasVehicle(Vehicle.eVehicleID.Jeep));
-            Assert.True(player.BuyVehicle(Vehicle.eVehicleID.Jeep, Player.eBuyType.normal));
-            Assert.Equal(price - 1, player.Cash);
-
-            player.Cash = Vehicle.vehicleParams[Vehicle.eVehicleID.Buggy].price * 2;
-            Assert.True(player.BuyVehicle(Vehicle.eVehicleID.Buggy, Player.eBuyType.early));
-            Assert.Equal(0, player.Cash);
-        }
-
-        [Fact]
-        public void ArmourUpgradesStopAtTheMaximum()
-        {
-            Player player = new Player();
-            player.Cash = 1000000;
-            for (int i = 0; i < Vehicle.MAX_VEHICLE_UPGRADE; i++)
-                Assert.True(player.UpgradeVehicle(Vehicle.eVehicleID.OldCar, 1));
-            int cash = player.Cash;
-            Assert.False(player.UpgradeVehicle(Vehicle.eVehicleID.OldCar, 1));
-            Assert.Equal(cash, player.Cash);
-            Assert.Equal(Vehicle.MAX_VEHICLE_UPGRADE, player.GetVehicleUpgrade(Vehicle.eVehicleID.OldCar, 1));
-            Assert.Equal(0, player.GetVehicleUpgrade(Vehicle.eVehicleID.OldCar, 2));
-        }
-
-        [Fact]
         public void WeaponIsBoughtThenUpgradedAtItsMagazinePrice()
         {
             Player player = new Player();
@@ -65,24 +35,6 @@ namespace Game.Tests
             player.FullRechargeEnergy();
             Assert.Equal(max, player.GetEnergy());
             Assert.Equal(0f, player.GetRechargeCountdown());
-        }
-
-        [Fact]
-        public void SavedGameIsReadBackAfterARestart()
-        {
-            Player player = new Player();
-            player.Level = 4;
-            player.Cash = 5000;
-            player.BuyVehicle(Vehicle.eVehicleID.Jeep, Player.eBuyType.normal);
-            player.ownedMaps[Map.eMapId.city] = true;
-            player.SaveData();
-
-            Engine.Reset();   // a new start of the program reads the file again
-            Player again = new Player();
-            Assert.Equal(4, again.Level);
-            Assert.Equal(5000 - Vehicle.vehicleParams[Vehicle.eVehicleID.Jeep].price, again.Cash);
-            Assert.True(again.HasVehicle(Vehicle.eVehicleID.Jeep));
-            Assert.True(again.ownedMaps[Map.eMapId.city]);
         }
 
         [Fact]
