@@ -11,7 +11,6 @@ namespace Game.Tests
 
         static string Screen() { return GameHost.Screen(); }
         static void OpenGarage() { SkipFirstStartPopups(); Tap("btn_play"); }
-        static void OpenStartScreen() { OpenGarage(); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr"); }
 
         [Fact]
         public void VehicleIsBoughtOnlyWithEnoughCash()
@@ -88,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void StartingARunSpendsTheVehiclesEnergy()
         {
-            OpenStartScreen();
+            OpenDesertStartScreen();
             Tap("btn_start");
             Assert.Contains("== HUD ==", Screen());
             Assert.Equal(player.GetMaxEnergy() - Vehicle.vehicleParams[OldCar].energyConsume, player.GetEnergy());
@@ -100,7 +99,7 @@ namespace Game.Tests
         {
             int max = player.GetMaxEnergy();
             player.ConsumeEnergy(max);
-            OpenStartScreen();
+            OpenDesertStartScreen();
             Tap("btn_start");
             Assert.Contains("== EnergieBuyGUI ==", Screen());
             Assert.DoesNotContain("btn_buy_coin", Screen());   // only the free refill on offer

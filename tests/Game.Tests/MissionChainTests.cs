@@ -9,10 +9,9 @@ namespace Game.Tests
         // Level 1: drive 0.5 km, score 1,500 in one run, die twice; each skip costs 500.
         static void ToTheStartScreen(int cash)
         {
-            SkipFirstStartPopups();
             player.IngameTutorialStart = player.IngameTutorialSteering = true;
             player.Cash = cash;
-            Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
+            OpenDesertStartScreen();
             Assert.Contains("== StartGameModeGUI ==", GameHost.Screen());
         }
 

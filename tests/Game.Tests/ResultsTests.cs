@@ -8,9 +8,8 @@ namespace Game.Tests
     {
         static void DriveToResults()
         {
-            SkipFirstStartPopups();
             player.IngameTutorialStart = player.IngameTutorialSteering = true;
-            Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
+            OpenDesertStartScreen();
             Tap("btn_start");
             GameHost.Wait(60);
             Assert.Equal(0, player.Cash);

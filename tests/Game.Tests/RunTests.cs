@@ -10,10 +10,9 @@ namespace Game.Tests
 
         static void Drive()
         {
-            SkipFirstStartPopups();
             // The in-run tutorials (which pause the run) were seen.
             player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode = true;
-            Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
+            OpenDesertStartScreen();
             Tap("btn_start");
         }
 

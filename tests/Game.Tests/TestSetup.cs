@@ -40,6 +40,13 @@ namespace Game.Tests
                 Tap("btn_ok");
         }
 
+        /// <summary>From the main menu through the garage and the map list to the desert map's start screen.</summary>
+        protected static void OpenDesertStartScreen()
+        {
+            SkipFirstStartPopups();
+            Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
+        }
+
         /// <summary>Taps a visible button; the test fails when there is none or it takes no tap.</summary>
         protected static void Tap(string name)
         {
