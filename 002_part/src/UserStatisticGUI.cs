@@ -113,8 +113,8 @@ public class UserStatisticGUI : GUIPopup {
 		ret.Add("");
 		ret.Add(""	+ CGame.Instance.player.ownedVehicles.Count + " / " + Vehicle.vehicleParams.Count);
 		ret.Add(""	+ CGame.Instance.player.ownedMaps.Count + " / " + Map.Maps.Count);
-		// One is taken off the total weapon count so that the row does not count the PISTOL.
-		ret.Add(""	+ CGame.Instance.player.ownedWeapons.Count + " / " + (Weapon.weaponParams.Count - 1 /* ami a PISTOL-tól függ! */));
+		// One is taken off the total weapon count so that the row does not count None (no weapon).
+		ret.Add(""	+ CGame.Instance.player.ownedWeapons.Count + " / " + (Weapon.weaponParams.Count - 1 /* eWeaponID.None */));
 		ret.Add("" + PerkItem.GetUnlockedPerksCount() + " / " + PerkItem.PerkItems.Count);
 		ret.Add("");
 		ret.Add("" + (CGame.Instance.player.IsFacebookLiked ? "Yes" : "No"));
