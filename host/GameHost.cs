@@ -101,7 +101,11 @@ public static class GameHost
         Gamelogic logic = Make("Gamelogic", typeof(Gamelogic)).GetComponent<Gamelogic>();
         logic.StartGameScenePrefab = Resources.Load<StartGameScene>("StartGameScene").gameObject;
         Make("RoadGenerator", typeof(RoadGenerator));
-        Make("RoadObjectGenerator", typeof(RoadObjectGenerator));
+        RoadObjectGenerator objects = Make("RoadObjectGenerator", typeof(RoadObjectGenerator)).GetComponent<RoadObjectGenerator>();
+        objects.poolObject = objects.transform;
+        foreach (RoadObject.eType type in pooled)
+            objects.objectPoolItems.Add(new RoadObjectGenerator.ObjectPoolItem { type = type, startCount = 3, paths = new List<string> { "RoadObject_" + type } });
+        objects.globalPatternsParent = Patterns();
         Make("RoadControll", typeof(RoadControll));
         ParticleManager particles = Make("ParticleManager", typeof(ParticleManager)).GetComponent<ParticleManager>();
         for (ParticleManager.eParticleType p = 0; p < ParticleManager.eParticleType.Max; p++)
@@ -111,10 +115,66 @@ public static class GameHost
         }
     }
 
+    // The road object types that the patterns below make: the coin patterns become single coins, and the
+    // generator draws each powerup anew among ammo, fuel, repair kit and nitro.
+    static readonly RoadObject.eType[] pooled = { RoadObject.eType.zombie_normal, RoadObject.eType.zombie_jumper, RoadObject.eType.zombie_striker,
+        RoadObject.eType.roadblock_brick, RoadObject.eType.explosive_barrel_01, RoadObject.eType.powerup_coin, RoadObject.eType.powerup_ammo,
+        RoadObject.eType.powerup_nitro, RoadObject.eType.powerup_fuel, RoadObject.eType.powerup_repairkit };
+
+    // A map's road object patterns, one a line: "difficulty length: type x z, ..." with x across the road
+    // (half width 6) and z along the pattern. Difficulty -1 is the desert's start in the first days.
+    static readonly string[] patterns = {
+        "-1 200: zombie_normal 0 40, powerup_coin_pattern_line -1 70, zombie_normal 1 110, zombie_normal -3 130, powerup_fuel 0 150, zombie_normal 0 180",
+        "-1 200: powerup_coin_pattern_right -4 20, zombie_normal -1 60, roadblock_brick 0 100, zombie_normal 3 120, explosive_barrel_01 4 150, zombie_normal 0 170",
+        "0 200: zombie_normal 0 30, zombie_jumper 1 70, powerup_coin_pattern_left 3 90, powerup_nitro 0 130, zombie_normal -1 160, explosive_barrel_01 -2 190",
+        "1 250: zombie_normal -1 30, zombie_striker 1 80, roadblock_brick 0 120, powerup_coin_pattern_double 0 150, powerup_repairkit 1 190, zombie_normal 0 220",
+        "2 250: zombie_striker 0 40, zombie_jumper -2 80, explosive_barrel_01 0 110, powerup_ammo 0 140, roadblock_brick 3 170, zombie_normal 1 200, zombie_normal -1 230",
+        "3 250: zombie_striker -1 30, zombie_striker 1 60, roadblock_brick 0 100, zombie_jumper 2 130, powerup_fuel -1 160, explosive_barrel_01 1 190, zombie_normal 0 220" };
+
+    // The patterns under one parent, as a map scene holds them; a coin pattern's coins are its children.
+    static Transform Patterns()
+    {
+        Transform parent = new GameObject("RoadObjectPatterns").transform;
+        for (int i = 0; i < patterns.Length; i++)
+        {
+            string[] head = patterns[i].Split(':');
+            string[] values = head[0].Split(' ');
+            RoadObjectPattern pattern = Make("Pattern" + i, typeof(RoadObjectPattern)).GetComponent<RoadObjectPattern>();
+            pattern.transform.parent = parent;
+            pattern.id = i;
+            pattern.difficulty = int.Parse(values[0]);
+            pattern.length = float.Parse(values[1], CultureInfo.InvariantCulture);
+            foreach (string element in head[1].Split(','))
+            {
+                string[] e = element.Trim().Split(' ');
+                var type = (RoadObject.eType)Enum.Parse(typeof(RoadObject.eType), e[0]);
+                Transform slot = Element(pattern.transform, type, new Vector3(float.Parse(e[1], CultureInfo.InvariantCulture), 0, float.Parse(e[2], CultureInfo.InvariantCulture)));
+                if (!e[0].StartsWith("powerup_coin_pattern")) continue;
+                for (int c = 0; c < 5; c++)
+                {
+                    float x = type == RoadObject.eType.powerup_coin_pattern_left ? -c : type == RoadObject.eType.powerup_coin_pattern_right ? c : 0;
+                    if (type == RoadObject.eType.powerup_coin_pattern_double) Element(slot, type, new Vector3(-1.5f, 0, 4 * c));
+                    Element(slot, type, new Vector3(type == RoadObject.eType.powerup_coin_pattern_double ? 1.5f : x, 0, 4 * c));
+                }
+            }
+        }
+        return parent;
+    }
+
+    static Transform Element(Transform parent, RoadObject.eType type, Vector3 localPosition)
+    {
+        RoadObjectPatternElement element = Make(type.ToString(), typeof(RoadObjectPatternElement)).GetComponent<RoadObjectPatternElement>();
+        element.type = type;
+        element.transform.parent = parent;
+        element.transform.localPosition = localPosition;
+        return element.transform;
+    }
+
     // The assets whose code needs more than a blank placeholder.
     static void RegisterAssets()
     {
-        // A vehicle prefab knows its id and has the centre of mass as a child.
+        // A vehicle prefab knows its id and has the centre of mass as a child; it drives on its capsule
+        // (bottom at the car's origin) and crashes on its box.
         for (Vehicle.eVehicleID id = Vehicle.eVehicleID.OldCar; id <= Vehicle.eVehicleID.Car10; id++)
         {
             Vehicle.eVehicleID vehicle = id;
@@ -122,6 +182,25 @@ public static class GameHost
             {
                 g.GetComponent<Vehicle>().type = vehicle;
                 Child(g, "CenterOfMass");
+                g.GetComponent<CapsuleCollider>().radius = 1;
+                g.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
+                g.GetComponent<BoxCollider>().size = new Vector3(2, 1.5f, 4.5f);
+                g.GetComponent<BoxCollider>().center = new Vector3(0, 0.75f, 0);
+            });
+        }
+        // The car's sparks on a roadblock are emitted by an emitter.
+        Engine.RegisterAsset(ParticleManager.eParticleType.fxCollisionSparks.ToString(), g => g.AddComponent<ParticleEmitter>());
+        // A road object prefab knows its type; zombies and powerups are triggers, roadblocks solid.
+        foreach (RoadObject.eType type in pooled)
+        {
+            RoadObject.eType t = type;
+            Engine.RegisterAsset("RoadObject_" + t, g =>
+            {
+                g.AddComponent<RoadObject>().type = t;
+                Collider collider = t < RoadObject.eType.endZombie ? g.AddComponent<CapsuleCollider>() : (Collider)g.AddComponent<BoxCollider>();
+                collider.isTrigger = t < RoadObject.eType.beginRoadblock || t > RoadObject.eType.endRoadblock;
+                collider.center = new Vector3(0, 1, 0);
+                if (t == RoadObject.eType.roadblock_brick) ((BoxCollider)collider).size = new Vector3(3, 2, 1);
             });
         }
         // A weapon prefab knows its id and its fire sound.

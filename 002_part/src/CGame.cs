@@ -72,6 +72,7 @@ public class CGame : MonoBehaviour
         if (player.Level == 0)
         {
             player.Level = 1;
+            player.RefreshUnlockedWeapons();
         }
 
         Missions.LoadMissions(player.Level);

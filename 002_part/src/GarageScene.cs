@@ -27,6 +27,7 @@ public class GarageScene : MonoBehaviour
 		vehicle.transform.eulerAngles = new Vector3(0, -90, 0);
 		
 		vehicle.InitInGarage();
+		RefreshWeapon();
 	}
 	
 	/// <summary>

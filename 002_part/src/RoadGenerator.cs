@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Lays road pieces from behind the start up to layAhead past the distance taken, hands each new
 /// piece to RoadObjectGenerator for its pattern, and takes back into its pool the pieces that end
-/// more than keepBehind behind. The pieces carry no art: a Road on a blank object.
+/// more than keepBehind behind. The pieces carry no art: a Road and the floor collider the car lands on.
 /// </summary>
 public class RoadGenerator : MonoBehaviour {
 	public float pieceLength = 400;
@@ -64,8 +64,13 @@ public class RoadGenerator : MonoBehaviour {
 		else {
 			GameObject go = new GameObject("Road");
 			go.layer = 9;
+			go.tag = "Floor";
 			go.transform.parent = transform;
 			r = go.AddComponent<Road>();
+			// The surface the car lands on: top at y 0, as wide as the road, as long as the piece.
+			BoxCollider floor = go.AddComponent<BoxCollider>();
+			floor.size = new Vector3(roadWidth * 2, 1, pieceLength);
+			floor.center = new Vector3(0, -0.5f, pieceLength / 2);
 		}
 		r.type = (Random.value < tunnelChance) ? Road.eType.tunnel : Road.eType.normal;
 		r.width = roadWidth;

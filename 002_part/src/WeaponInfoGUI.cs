@@ -108,9 +108,11 @@ public class WeaponInfoGUI : MonoBehaviour
 	
 	private void InitButtons()
 	{
+		btn_bgr.AddInputDelegate(OnBtn_Bgr_Input);
 		btn_buy_weapon.AddInputDelegate(OnBtn_BuyWeapon_Input);
 		btn_ammo_buy.AddInputDelegate(OnBtn_Ammo_Input);
 		
+		btn_bgr.OnPressInput = OnSelectWeapon;
 		btn_buy_weapon.OnPressInput = OnBuyWeapon;
 		btn_ammo_buy.OnPressInput = OnAmmo;
 	}
@@ -251,6 +253,28 @@ public class WeaponInfoGUI : MonoBehaviour
 	{
 	}
 			
+	private void OnBtn_Bgr_Input(ref POINTER_INFO ptr)
+	{
+		switch (ptr.evt)
+		{
+		case POINTER_INFO.INPUT_EVENT.RELEASE:
+		case POINTER_INFO.INPUT_EVENT.TAP:
+
+			if (!CGame.IsInputReleaseEnabled(ptr.targetObj))
+				return;
+			
+			OnSelectWeapon();
+			break;
+		}
+	}
+	
+	// The card's weapon is the one mounted on the car in the next run.
+	private void OnSelectWeapon()
+	{
+		SoundManager.Instance.PlayMenuButtonSound();
+		CGame.Instance.player.SelectedWeaponID = _selectedWeaponParams.ID;
+	}
+	
 	private void OnBtn_BuyWeapon_Input(ref POINTER_INFO ptr)
 	{
 		switch (ptr.evt)

@@ -161,13 +161,37 @@ namespace UnityEngine
         public void Stop() { playing = null; }
     }
 
+    // A collider's bounds are the world box around its own box (centre and size), turned and scaled with its
+    // transform; the engine's contacts (Engine.Contacts) test these.
     public class Collider : Component
     {
-        public bool enabled = true;
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public bool enabled = true, isTrigger;
+        public Vector3 center;
+        internal virtual Vector3 Size { get { return Vector3.zero; } }
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 half = Vector3.Scale(Size, transform.lossyScale) * 0.5f;
+                Quaternion r = transform.rotation;
+                Vector3 x = r * new Vector3(half.x, 0f, 0f), y = r * new Vector3(0f, half.y, 0f), z = r * new Vector3(0f, 0f, half.z);
+                Vector3 extents = new Vector3(Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x), Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
+                    Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
+                return new Bounds(transform.TransformPoint(center), extents * 2f);
+            }
+        }
     }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
-    public class CapsuleCollider : Collider { public float height = 2f; }
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+        internal override Vector3 Size { get { return size; } }
+    }
+    // Upright (along y): as wide as its diameter, as high as its height.
+    public class CapsuleCollider : Collider
+    {
+        public float radius = 0.5f, height = 2f;
+        internal override Vector3 Size { get { return new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f); } }
+    }
 
     public class Collision
     {

@@ -30,7 +30,7 @@ namespace UnityEngine
             foreach (GameObject g in live) Forget(g);
             foreach (GameObject g in Resources.templates.Values) Forget(g);
             foreach (Object asset in Resources.assets.Values) asset.destroyed = true;
-            live.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); loads.Clear();
+            live.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); loads.Clear(); touching.Clear();
             Resources.templates.Clear(); Resources.assets.Clear(); assetBuilders.Clear();
             makingAssets = holding = 0;
             fixedTime = 0f;
@@ -67,6 +67,7 @@ namespace UnityEngine
                 foreach (GameObject g in live.ToArray())
                     foreach (Rigidbody body in g.GetComponents<Rigidbody>())
                         if (g.activeInHierarchy && !body.isKinematic) g.transform.position += body.velocity * Time.fixedDeltaTime;
+                Contacts();
                 Call("FixedUpdate");
                 Time.inFixedStep = false;
             }
@@ -91,6 +92,55 @@ namespace UnityEngine
 
         public static void SendApplicationPause(bool pause) { SendAll("OnApplicationPause", pause); }
         public static void Quit() { SendAll("OnApplicationQuit", null); }
+
+        // ---- contacts ----
+
+        // Pairs of colliders (by id) that overlapped in the last fixed step.
+        static HashSet<(int, int)> touching = new HashSet<(int, int)>();
+
+        // Two enabled colliders on active objects, one of them with a rigidbody, that begin to overlap: both objects
+        // get OnTriggerEnter (either collider a trigger) or else OnCollisionEnter, once; no push back.
+        static void Contacts()
+        {
+            var colliders = new List<Collider>();
+            foreach (GameObject g in live)
+                if (g.activeInHierarchy)
+                    foreach (Collider c in g.GetComponents<Collider>()) if (c.enabled) colliders.Add(c);
+            var now = new HashSet<(int, int)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody ra = a.GetComponent<Rigidbody>(), rb = b.GetComponent<Rigidbody>();
+                    if (a.gameObject == b.gameObject || ra == null && rb == null) continue;
+                    Bounds ba = a.bounds, bb = b.bounds;
+                    Vector3 d = ba.center - bb.center, reach = ba.extents + bb.extents;
+                    if (Math.Abs(d.x) > reach.x || Math.Abs(d.y) > reach.y || Math.Abs(d.z) > reach.z) continue;
+                    var pair = (a.GetHashCode(), b.GetHashCode());
+                    now.Add(pair);
+                    if (touching.Contains(pair)) continue;
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        SendContact(a.gameObject, "OnTriggerEnter", b);
+                        SendContact(b.gameObject, "OnTriggerEnter", a);
+                        continue;
+                    }
+                    // One contact point: the middle of the overlap.
+                    Vector3 point = ba.center - Vector3.Scale(new Vector3(Math.Sign(d.x), Math.Sign(d.y), Math.Sign(d.z)), ba.extents - (reach - new Vector3(Math.Abs(d.x), Math.Abs(d.y), Math.Abs(d.z))) * 0.5f);
+                    Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
+                    SendContact(a.gameObject, "OnCollisionEnter", new Collision { collider = b, rigidbody = rb, relativeVelocity = vb - va,
+                        contacts = new[] { new ContactPoint { point = point, normal = d.normalized } } });
+                    SendContact(b.gameObject, "OnCollisionEnter", new Collision { collider = a, rigidbody = ra, relativeVelocity = va - vb,
+                        contacts = new[] { new ContactPoint { point = point, normal = -d.normalized } } });
+                }
+            touching = now;
+        }
+
+        static void SendContact(GameObject g, string message, object arg)
+        {
+            foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, message, new[] { arg });
+        }
 
         // ---- messages ----
 

@@ -46,13 +46,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OptionsLanguageButtonMovesToTheNextLanguage()
+        public void TheOptionsLanguageButtonSwitchesTheScreensToTheNextLanguageKeptAfterARestart()
         {
             Tap("btn_options");
             Tap("btn_change_language");
-            Assert.Equal(Language.eLanguage.German, Localization.Instance.CurrentLanguageId);
             Assert.Contains("[btn_change_language] Deutsch\n", GameHost.Screen());
-            Assert.Contains("[btn_moregames] More games\n", GameHost.Screen());  // relabelled, English where German has no text
+            Assert.Contains("lbl_title: OPTIONEN\n", GameHost.Screen());
+            Assert.True(GameHost.Start());
+            Assert.Contains("[btn_moregames] Mehr Spiele\n", GameHost.Screen());
+
+            Tap("btn_options");
+            Tap("btn_change_language");
+            Assert.Contains("lbl_title: НАСТРОЙКИ\n", GameHost.Screen());
+            Tap("btn_change_language");
+            Assert.Contains("lbl_title: オプション\n", GameHost.Screen());
+            Tap("btn_change_language");
+            Assert.Contains("lbl_title: OPTIONS\n", GameHost.Screen());
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace Game.Tests
         // Level 1: drive 0.5 km, score 1,500 in one run, die twice; each skip costs 500.
         static void ToTheStartScreen(int cash)
         {
-            player.IngameTutorialStart = player.IngameTutorialSteering = true;
+            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode = true;
             player.Cash = cash;
             OpenDesertStartScreen();
             Assert.Contains("== StartGameModeGUI ==", GameHost.Screen());
@@ -51,7 +51,7 @@ namespace Game.Tests
             Assert.Equal(1, player.Level);
 
             Tap("btn_close");
-            GameHost.Wait(3);
+            GameHost.Wait(8);   // the mission bars, then the run's records one after another
             Assert.Equal(Player.GetRewardCoinOnLevel(2), player.Cash);
             Assert.Equal(2, player.Level);
             Assert.Equal(player.GetMaxEnergy(), player.GetEnergy());

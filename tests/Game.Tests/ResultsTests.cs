@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -8,16 +9,22 @@ namespace Game.Tests
     {
         static void DriveToResults()
         {
-            player.IngameTutorialStart = player.IngameTutorialSteering = true;
-            OpenDesertStartScreen();
-            Tap("btn_start");
+            Drive();
             GameHost.Wait(60);
             Assert.Equal(0, player.Cash);
             Tap("btn_continue");
         }
 
-        // The run's cash: 0.075 a metre (no coins picked up, the old car has no cash bonus).
-        static int CashReward { get { return Mathf.FloorToInt(player.DistanceRecord * 0.075f); } }
+        // The run's cash: 0.075 a metre and the coins picked up as the screen shows them (the old car has no cash bonus).
+        static int CashReward
+        {
+            get
+            {
+                string coins = Regex.Match(GameHost.Screen(), @"lbl_cash_coinpickup_value: (\d+)").Groups[1].Value;
+                Assert.True(int.Parse(coins) > 0, "no coins picked up");
+                return Mathf.FloorToInt(player.DistanceRecord * 0.075f) + int.Parse(coins);
+            }
+        }
 
         [Fact]
         public void TheRunsCashIsPaidOnceAndItsScoreShown()

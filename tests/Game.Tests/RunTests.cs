@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -8,40 +9,24 @@ namespace Game.Tests
     {
         static GameMode game { get { return Gamelogic.GameMode(); } }
 
-        static void Drive()
-        {
-            // The in-run tutorials (which pause the run) were seen.
-            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode = true;
-            OpenDesertStartScreen();
-            Tap("btn_start");
-        }
-
-        // A road object placed as RoadObjectGenerator places one, the given way ahead of the car.
+        // A road object from the generator's pool, put the given way ahead of the car as the generator puts one.
         static RoadObject Place(RoadObject.eType type, float ahead)
         {
-            GameObject g = new GameObject(type.ToString());
-            g.SetActive(false);
-            g.AddComponent<CapsuleCollider>();
-            RoadObject ro = g.AddComponent<RoadObject>();
-            ro.type = type;
-            g.SetActive(true);
-            if (ro.zombie != null) game.roadObjectGenerator.zombieList.Add(ro);
+            RoadObject ro = System.Array.Find(game.roadObjectGenerator.GetComponentsInChildren<RoadObject>(true), r => r.type == type && !r.isActive);
             ro.Activate();
             ro.transform.position = game.vehicle.transform.position + new Vector3(0, 0, ahead);
             ro.LateActivate();
+            ro.ActivateCollider();
             return ro;
         }
 
-        static RoadObject Zombie(float ahead) { return Place(RoadObject.eType.zombie_normal, ahead); }
-
-        // The car drives into it: the engine tells both of the contact.
-        static void RunOver(RoadObject ro)
+        // The car drives into one and the engine tells both of the contact; a roadblock left standing goes back to the pool.
+        static void Hit(RoadObject.eType type)
         {
-            ro.SendMessage("OnTriggerEnter", game.vehicle.GetComponent<CapsuleCollider>());
-            game.vehicle.SendMessage("OnTriggerEnter", ro._collider);
+            RoadObject ro = Place(type, 4);
+            for (int i = 0; i < 120 && ro.isActive && ro.transform.position.z > game.vehicle.transform.position.z; i++) Engine.Frame();
+            if (ro.isActive) ro.Deactivate();
         }
-
-        static void Hit(RoadObject.eType type) { RunOver(Place(type, 3)); }
 
         static void WaitForDeath()
         {
@@ -49,10 +34,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARunOutOfFuelEndsOnTheResultsWithItsDistanceAndScore()
+        public void ARunLandsMeetsTheRoadObjectsAndEndsOutOfFuelOnTheResults()
         {
             Drive();
-            GameHost.Wait(30);
+            GameHost.Wait(3);
+            Assert.True(game.vehicle.vPhysics.isGrounded, "the car did not land after its opening jump");
+            Assert.Equal(0f, game.vehicle.transform.position.y);
+            GameHost.Wait(27);
             Assert.True(game.vehicle.GetAlive);
             Assert.Contains("== HUD ==", GameHost.Screen());
             Assert.InRange(game.vehicle.Fuel, 1f, 99f);
@@ -67,8 +55,11 @@ namespace Game.Tests
             Assert.True(distance > 500, "distance " + distance);
             Assert.Equal(distance, player.DrivenDistance);
             Assert.Contains("lbl_distance_value: " + (distance / 1000f).ToString("0.00") + " km", screen);
-            // 5 points a metre, plus 5% at level 1.
-            Assert.InRange(player.HiScore, distance * 5.25f - 1, distance * 5.25f + 6);
+            // The zombies that the generator put on the road, run over.
+            Assert.True(player.ZombiesKilled > 5, "kills " + player.ZombiesKilled);
+            Assert.Contains("lbl_kills_value: " + player.ZombiesKilled, screen);
+            // 5 points a metre, plus 5% at level 1, and the kills on top.
+            Assert.True(player.HiScore > distance * 5.25f + 100 * player.ZombiesKilled, "score " + player.HiScore);
         }
 
         [Fact]
@@ -92,13 +83,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PickupsRefuelRepairBoostAndPayCoins()
+        public void PickupsRefuelRepairAndBoost()
         {
             Drive();
             GameHost.Wait(20);
             float fuel = game.vehicle.Fuel;
             Hit(RoadObject.eType.powerup_fuel);
-            Assert.Equal(fuel + 30, game.vehicle.Fuel, 0.01f);   // 30% of the tank
+            Assert.InRange(game.vehicle.Fuel, fuel + 29, fuel + 30);   // 30% of the tank, less what the frames burnt
             Hit(RoadObject.eType.roadblock_brick);
             Assert.Equal(85f, game.vehicle.Life);
             Hit(RoadObject.eType.powerup_repairkit);
@@ -107,12 +98,6 @@ namespace Game.Tests
             Hit(RoadObject.eType.powerup_nitro);
             Hit(RoadObject.eType.roadblock_brick);   // in beast mode
             Assert.Equal(100f, game.vehicle.Life);
-            Hit(RoadObject.eType.powerup_coin);
-
-            GameHost.Wait(60);
-            Tap("btn_continue");
-            GameHost.Wait(10);
-            Assert.Contains("lbl_cash_coinpickup_value: 5", GameHost.Screen());
         }
 
         [Fact]
@@ -139,31 +124,30 @@ namespace Game.Tests
             Assert.Equal(GameMode.eState.inprogress, game.State);
         }
 
+        static Weapon Mounted { get { return game.vehicle.GetComponentsInChildren<Weapon>()[0]; } }
+
+        static int Ammo { get { return int.Parse(Regex.Match(GameHost.Screen(), @"lbl_ammo_3: (\d+)").Groups[1].Value); } }
+
         [Fact]
-        public void ZombiesShotByTheWeaponCountAsKillsInACombo()
+        public void ANewGamesRunHasTheMachineGunAndTheCardChosenInTheWeaponPopupTheNext()
         {
-            player.RefreshUnlockedWeapons();
-            player.SelectedWeaponID = Weapon.eWeaponID.MachineGun;
             Drive();
-            GameHost.Wait(1.5f);
-            // The opening jump lands on the road.
-            GameObject road = new GameObject("road");
-            road.tag = "Floor";
-            game.vehicle.SendMessage("OnCollisionEnter", new Collision { collider = road.AddComponent<BoxCollider>(), relativeVelocity = new Vector3(0, -5, 10) });
+            Assert.Equal(Weapon.eWeaponID.MachineGun, Mounted.ID);
+            Assert.Equal(30, Ammo);
+            GameHost.Wait(8);
+            Assert.InRange(Ammo, 1, 29);   // fired at the zombies ahead
 
-            RoadObject first = Zombie(40);
-            GameHost.Wait(0.5f);
-            Assert.False(first.isActive);
-            RoadObject second = Zombie(40);
-            GameHost.Wait(0.5f);
-            Assert.False(second.isActive);
-            Assert.Contains("lbl_combo_val: X2", GameHost.Screen());
-
-            GameHost.Wait(60);
-            string screen = GameHost.Screen();
-            Assert.Contains("lbl_kills_value: 2", screen);
-            Assert.Contains("lbl_comboMax_value: 2", screen);
-            Assert.Equal(2, player.ZombiesKilled);
+            Tap("btn_pause");
+            Tap("btn_garage");
+            GameHost.Wait(2);
+            player.Level = 7;   // where the shotgun, the second card, unlocks
+            Tap("btn_weapon_select");
+            Assert.True(player.HasWeapon(Weapon.eWeaponID.ShotGun));
+            Tap("p_WeaponInfoGUI/btn_bgr#2");
+            Tap("btn_close");
+            Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr"); Tap("btn_start");
+            Assert.Equal(Weapon.eWeaponID.ShotGun, Mounted.ID);
+            Assert.Equal(6, Ammo);
         }
 
         [Fact]
@@ -193,20 +177,22 @@ namespace Game.Tests
         public void AComboNotExtendedInTimeIsLostAndItsScoreBanked()
         {
             Drive();
-            GameHost.Wait(2);
+            // Along the road's right edge the car meets none of the first patterns' objects: once the machine gun
+            // is out of ammo, no zombie dies any more.
+            GameHost.Touch(900, 300);
+            for (int i = 0; i < 6000 && CGame.menuLayer.hud.lbl_ammo_3.Text != ""; i++) Engine.Frame();
+            GameHost.Wait(1);
+            Assert.Contains("lbl_combo_val: X", GameHost.Screen());
             float z0 = game.vehicle.transform.position.z;
             int score0 = game.GetScore();
-            RunOver(Zombie(5));
-            GameHost.Wait(1);
-            RunOver(Zombie(5));
-            Assert.Contains("lbl_combo_val: X2", GameHost.Screen());
+            int comboScore = int.Parse(Regex.Match(GameHost.Screen(), @"lbl_plusscore: \+([\d,]+)").Groups[1].Value.Replace(",", ""));
 
-            GameHost.Wait(GameMode.COMBO_DEADTIME + 1.5f);
+            GameHost.Wait(GameMode.COMBO_DEADTIME + 1);   // lost, and its score paid a second later
             Assert.False(CGame.menuLayer.hud.go_combo_comp.activeSelf);
-            // Distance at 5.25 points a metre, and the two kills: 100 and 105 points, plus 5% at level 1.
+            // Distance at 5.25 points a metre, and the combo's score banked when it was lost.
             float banked = game.GetScore() - score0 - (game.vehicle.transform.position.z - z0) * 5.25f;
-            Assert.InRange(banked, 215.25f - 2, 215.25f + 2);
-            RunOver(Zombie(5));
+            Assert.InRange(banked, comboScore - 3, comboScore + 3);
+            Hit(RoadObject.eType.zombie_normal);
             Assert.Contains("lbl_combo_val: X1", GameHost.Screen());
         }
 

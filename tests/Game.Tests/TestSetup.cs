@@ -47,6 +47,14 @@ namespace Game.Tests
             Tap("btn_play"); Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr");
         }
 
+        /// <summary>From the desert map's start screen into a run, the in-run tutorials (which pause it) seen before.</summary>
+        protected static void Drive()
+        {
+            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode = true;
+            OpenDesertStartScreen();
+            Tap("btn_start");
+        }
+
         /// <summary>Taps a visible button; the test fails when there is none or it takes no tap.</summary>
         protected static void Tap(string name)
         {
