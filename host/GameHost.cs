@@ -35,6 +35,7 @@ public static class GameHost
     public static bool Start()
     {
         Engine.Reset();
+        Application.SimulateNetwork(true);
         CGame.lastGarageMenu = 0;  // fresh as in a new process: the garage scene opens on the main menu
         Engine.RegisterScene(0, "Splash", BuildSplash);
         Engine.RegisterScene(1, "Garage", () => BuildLevel(true));
@@ -234,6 +235,18 @@ public static class GameHost
             foreach (string part in new[] { "btn_early_unlock_vehicle", "lbl_early_unlock_vehicle_price", "lbl_early_unlock_vehicle_title" })
                 g.transform.Find(part).parent = overlay;
         });
+        // The main menu's story scrolls through five labels.
+        Engine.RegisterAsset("MainMenuGUI", g =>
+        {
+            Gui(g);
+            var labels = new List<SpriteText>();
+            for (int i = 1; i <= 5; i++)
+            {
+                Child(g, "lbl_story_" + i);
+                labels.Add(g.transform.Find("lbl_story_" + i).gameObject.AddComponent<SpriteText>());
+            }
+            g.GetComponent<MainMenuGUI>().storyLabels = labels.ToArray();
+        });
         // The level-up popup plays its own sound.
         Engine.RegisterAsset("PopupLayer/p_levelUpGUI_p", g => { Gui(g); g.AddComponent<AudioSource>(); });
         // The backdrop behind every popup is a button sprite drawn with the blurred 3D view.
@@ -282,7 +295,8 @@ public static class GameHost
         return menus;
     }
 
-    /// <summary>The screen as text: each open menu and popup, top last, with its visible labels and buttons.</summary>
+    /// <summary>The screen as text: each open menu and popup, top last, with its visible labels and buttons; the
+    /// button that a connected controller has highlighted is marked.</summary>
     public static string Screen()
     {
         var text = new StringBuilder();
@@ -297,12 +311,14 @@ public static class GameHost
                 if (button.name.StartsWith("blackBGPrefab")) continue;  // the backdrop behind a popup
                 if (button.spriteText != null) buttonTexts.Add(button.spriteText);
                 string label = Plain(button.Text);
-                text.Append("  [").Append(ButtonName(button, buttons)).Append("]").Append(label.Length > 0 ? " " + label : "").Append('\n');
+                text.Append("  [").Append(ButtonName(button, buttons)).Append("]").Append(label.Length > 0 ? " " + label : "")
+                    .Append(button.controlState == UIButton.CONTROL_STATE.OVER ? "  <- highlighted" : "").Append('\n');
             }
             foreach (SpriteText label in layer.GetComponentsInChildren<SpriteText>())
             {
                 string shown = Plain(label.guiText != null ? label.guiText.text : label.Text);
-                if (shown.Length > 0 && !buttonTexts.Contains(label)) text.Append("  ").Append(label.name).Append(": ").Append(shown).Append('\n');
+                bool transparent = (label.guiText != null ? label.guiText.color : label.color).a <= 0f;
+                if (shown.Length > 0 && !transparent && !buttonTexts.Contains(label)) text.Append("  ").Append(label.name).Append(": ").Append(shown).Append('\n');
             }
         }
         return text.ToString();
@@ -409,11 +425,30 @@ public static class GameHost
                 return Screen();
             case "screen":
                 return Screen();
+            case "controller":
+                if (words.Length != 2 || words[1] != "on" && words[1] != "off") return "usage: controller on|off\n";
+                Input.SimulateController(words[1] == "on");
+                Wait(SettleSeconds);
+                return Screen();
+            case "background":
+            case "foreground":
+                Engine.SendApplicationPause(command == "background");
+                Wait(SettleSeconds);
+                return Screen();
+            case "tilt":
+                if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)) return "usage: tilt X\n";
+                Input.SimulateAcceleration(new Vector3(x, 0, -1));
+                Wait(SettleSeconds);
+                return Screen();
+            case "network":
+                if (words.Length != 2 || words[1] != "on" && words[1] != "off") return "usage: network on|off\n";
+                Application.SimulateNetwork(words[1] == "on");
+                return Screen();
             case "quit":
                 Application.Quit();
                 return "";
             default:
-                return "unknown command " + words[0] + " (tap NAME, wait SECONDS, key NAME, touch X Y, release, screen, quit)\n";
+                return "unknown command " + words[0] + " (tap NAME, wait SECONDS, key NAME, touch X Y, release, controller on|off, background, foreground, tilt X, network on|off, screen, quit)\n";
         }
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine
             Time.Reset();
             Random.seed = 0;
             Application.loadedLevel = 0; Application.loadedLevelName = ""; Application.quitRequested = false;
+            Application.SimulateNetwork(false);
             Screen.SetResolution(1024, 768, true);
             Input.Reset();
             PlayerPrefs.Load();
@@ -496,7 +497,10 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        // Stand-in only: the device's network, switched by the host (on when it starts); off after Engine.Reset.
+        static bool network;
+        public static void SimulateNetwork(bool on) { network = on; }
+        public static NetworkReachability internetReachability { get { return network ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
         /// <summary>Stand-in only: set once the game called Application.Quit (the host ends then).</summary>
         public static bool quitRequested { get; internal set; }
 

@@ -8,6 +8,7 @@
 //                                          touch phase Began, then Moved/Stationary; it stays down until released
 //   Input.SimulateRelease()                finger lifted: phase Ended and GetMouseButtonUp(0) for one frame
 //   Input.SimulateAcceleration(Vector3 a)  the device's acceleration from now on
+//   Input.SimulateController(bool on)      a game controller connected (GetJoystickNames names it) or disconnected
 // Pointer events queue up: one is applied per frame, in order.
 using System;
 using System.Collections.Generic;
@@ -231,11 +232,13 @@ namespace UnityEngine
         static bool fingerDown, buttonDown, buttonUp;
         static Touch[] current = new Touch[0];
         static Vector2 pointerPosition;
+        static string[] joysticks = new string[0];
 
         public static void SimulateKeyDown(KeyCode key) { pressed.Add(key); }
         public static void SimulateTouch(float x, float y) { pointer.Enqueue(new Vector2(x, y)); }
         public static void SimulateRelease() { pointer.Enqueue(null); }
         public static void SimulateAcceleration(Vector3 a) { acceleration = a; }
+        public static void SimulateController(bool on) { joysticks = on ? new[] { "Game controller" } : new string[0]; }
 
         internal static void Reset()
         {
@@ -244,6 +247,7 @@ namespace UnityEngine
             current = new Touch[0];
             pointerPosition = Vector2.zero;
             acceleration = new Vector3(0f, 0f, -1f);
+            joysticks = new string[0];
         }
 
         internal static void BeginFrame()
@@ -290,7 +294,7 @@ namespace UnityEngine
         public static Touch[] touches { get { return (Touch[])current.Clone(); } }
         public static Touch GetTouch(int index) { return current[index]; }
         public static Vector3 acceleration { get; private set; }
-        public static string[] GetJoystickNames() { return new string[0]; }
+        public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
         static Input() { Reset(); }
     }
 }

@@ -110,8 +110,8 @@ namespace Game.Tests
 
             player.ConsumeEnergy(max);
             Tap("btn_start");
-            Tap("btn_free");   // used: now a video, and none offline
-            Assert.Contains(Localization.Localize("POPUP_no_internet"), Screen());
+            Tap("btn_free");   // used: now a video, and the ads have none
+            Assert.Contains(Localization.Localize("POPUP_no_videoads"), Screen());
             Tap("btn_ok");
             Tap("btn_buy_coin");
             Assert.Contains("== NotEnoughMoneyGUI ==", Screen());

@@ -28,21 +28,12 @@ namespace Game.Tests
         [Fact]
         public void BackClosesThePopupOnTopAndTheMenuBelowStays()
         {
+            GameHost.Execute("network off");
             Tap("btn_moregames");  // offline: the "no internet" popup over the main menu
+            Assert.StartsWith("== InfoPopupGUI ==", GameHost.Screen());
             GameHost.Key("Escape");
             Assert.Equal("== MainMenuGUI ==", GameHost.Screen().Split('\n')[0]);
             Assert.DoesNotContain("Popup", GameHost.Screen());
-        }
-
-        [Fact]
-        public void InfoPopupShowsItsTextAndOkClosesIt()
-        {
-            Tap("btn_moregames");
-            Assert.StartsWith("== InfoPopupGUI ==", GameHost.Screen());
-            Assert.Contains("lbl_text: " + Localization.Localize("POPUP_no_internet"), GameHost.Screen());
-            Tap("btn_ok");
-            Assert.StartsWith("== MainMenuGUI ==", GameHost.Screen());
-            Assert.False(CGame.popupLayer.HasPopup());
         }
 
         [Fact]

@@ -18,22 +18,24 @@ namespace Game.Tests
         static void OpenStore() { SkipFirstStartPopups(); Tap("btn_play"); Tap("btn_iap"); }
 
         [Fact]
-        public void UnpaidPurchasesGrantNothing()
+        public void ABuyMeetsTheNoInternetPopupOfflineAndIsAnsweredUnpaidOnline()
         {
             SkipFirstStartPopups();
             Tap("btn_play");
+            GameHost.Execute("network off");
             Tap("btn_upgrade");   // the energy panel's premium offer
             Tap("btn_buynow");
             Assert.Contains(Localization.Localize("POPUP_no_internet"), Screen());
             Tap("btn_ok");
             Tap("btn_cancel");
 
+            GameHost.Execute("network on");
             Tap("btn_iap");
-            Assert.Contains("lbl_realvalue: No connection", Screen());   // no product, no buy button
-            Tap("btn_restore");
-            PluginManager.iap.PurchaseProduct(eIAP.pack_4);   // what a pack's buy button asks
+            Assert.Contains("lbl_cash: Go premium", Screen());
+            Tap("p_IAPScreenGUIItem/btn_buy#1");
             GameHost.Wait(1);
             Assert.DoesNotContain(Paid(), Screen());
+            Assert.DoesNotContain(Localization.Localize("POPUP_no_internet"), Screen());
             Assert.Equal(0, player.Cash);
             Assert.False(player.Has_IAP_GoPremium);
             Assert.True(CGame.HasEnergySystem);

@@ -76,8 +76,10 @@ namespace Game.Tests
             Assert.InRange(game.vehicle.transform.position.x, 5f, 6f);   // 6: the road's half width
             GameHost.Release();
 
-            player.Control = GfxSettings.eControl.tilt;
-            Input.SimulateAcceleration(new Vector3(-0.5f, 0, -1));
+            // Tilt control, chosen in the options of the pause menu: the device tilted to the left.
+            Tap("btn_pause"); Tap("btn_options"); Tap("btn_control_tilt"); Tap("btn_back"); Tap("btn_back");
+            Assert.Equal(GfxSettings.eControl.tilt, player.Control);
+            GameHost.Execute("tilt -0.5");
             GameHost.Wait(4);
             Assert.InRange(game.vehicle.transform.position.x, -6f, -5f);
         }
