@@ -333,6 +333,8 @@ public class MissionInfoGUI : MonoBehaviour
                 CGame.Instance.player.FullRechargeEnergy();
                 CGame.Instance.player.Level++;
                 CGame.menuLayer.ReInitStartGameModeGUI();
+                CGame.menuLayer.RefreshResults1GUILevel();
+                CGame.menuLayer.RefreshResultsGUILevel();
                 // Missions are generated for the level that was just incremented, so the increment
                 // above must come first.
                 Missions.InitMissionsForLevel(CGame.Instance.player.Level);
@@ -544,6 +546,8 @@ public class MissionInfoGUI : MonoBehaviour
             CGame.Instance.player.FullRechargeEnergy();
             CGame.Instance.player.Level++;
             CGame.menuLayer.ReInitStartGameModeGUI();
+            CGame.menuLayer.RefreshResults1GUILevel();
+            CGame.menuLayer.RefreshResultsGUILevel();
             Missions.InitMissionsForLevel(CGame.Instance.player.Level);    
             InitMissionInfos(true);     
             Gamelogic.Instance.gameMode.vehicle.UpdateAvailableWeapons();

@@ -191,7 +191,8 @@ public class Missions
 
 	/// <summary>
 	/// Feeds a value to the missions of this type (on their map, with their vehicle): counts add
-	/// up; score and the survived distance add up within the run; distance, combo and days are
+	/// up; score adds up within the run, the distance without a hit since the last road object
+	/// hit (OnRoadObjectHit); distance, combo and days are
 	/// compared as reached; GetComboXTimes counts each new combo (value 2), UsePerk_Specific each
 	/// use of its perk (value = perk id). A mission reaching its goal raises OnMissionCompleted.
 	/// </summary>
@@ -238,6 +239,18 @@ public class Missions
 					OnMissionCompleted(m);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The car hit a road object: the distance driven without a hit starts again.
+	/// </summary>
+	public static void OnRoadObjectHit()
+	{
+		if (currentMissions == null)
+			return;
+		foreach (Mission m in currentMissions)
+			if (m.type == eMissionType.DontHitRoadObjectForXKMeters)
+				m.runProgress = 0;
 	}
 
 	/// <summary>

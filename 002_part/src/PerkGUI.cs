@@ -153,8 +153,8 @@ public class PerkGUI : MonoBehaviour
 		// Deselecting refunds the full price, so toggling on and off leaves cash unchanged.
 		if( CGame.Instance.player.selectedPerkItemIds.Contains(_perkItem.ID) )
 		{
-			CGame.Instance.player.Cash += _perkItem.Cash;
 			CGame.Instance.player.selectedPerkItemIds.Remove( _perkItem.ID );
+			CGame.Instance.player.Cash += _perkItem.Cash;
 		}
 		else
 		if( CGame.Instance.player.Cash >= _perkItem.Cash )

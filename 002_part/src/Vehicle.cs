@@ -187,11 +187,17 @@ public class Vehicle : MonoBehaviour
 		vPhysics.InitInGarage();
 	}
 
+	// With the instant beast perk the run starts in beast mode, the nitro full.
 	public void StartEngine()
 	{
 		isAlive = true;
 		isActive = true;
 		vPhysics.Wakeup();
+		if (CGame.Instance.player.selectedPerkItemIds.Contains(PerkItem.eID.instant_beast_mode))
+		{
+			nitro = NITRO_MAX;
+			SetBeastMode(true);
+		}
 	}
 
 	public void SetActive(bool active)
@@ -359,6 +365,7 @@ public class Vehicle : MonoBehaviour
 				return;
 			vPhysics.Slowdown(0.5f);
 			SoundManager.Instance.playCarHitSounds();
+			Missions.OnRoadObjectHit();
 			if (!CGame.Instance.player.IngameTutorialCrash)
 				CGame.popupLayer.ShowTutorialGUI(Tutorial.eIngameID.crash, Localization.Localize("TUTORIAL_2_title"), Localization.Localize("TUTORIAL_2_desc"));
 			TakeDamage(ROADBLOCK_DAMAGE);

@@ -57,6 +57,7 @@ namespace Game.Tests
             Assert.Equal(player.GetMaxEnergy(), player.GetEnergy());
             string screen = GameHost.Screen();
             Assert.Contains("== Results1GUI ==", screen);
+            Assert.Contains("lbl_level: LEVEL 2\n", screen);
             Assert.Contains("lbl_mission_1_info: Play 3 runs in Wasteland", screen);
             Assert.Contains("lbl_mission_1_remaining: 3 to go", screen);
             Assert.Contains("[btn_continue]", screen);
