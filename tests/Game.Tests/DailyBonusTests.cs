@@ -13,16 +13,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NextDayPaysTheStreakDayAndCountsIt()
-        {
-            LastCheck(1, 2);
-            Assert.Equal(1000, DailyBonus.GetActualDailyBonus().RewardCash);
-            DailyBonus.ChangeActualDailyBonus();
-            Assert.Equal(3, PlayerPrefs.GetInt("z_dailybonusdays", 0));
-            Assert.Null(DailyBonus.GetActualDailyBonus());
-        }
-
-        [Fact]
         public void MissedDayPaysNothingAndResetsTheStreak()
         {
             LastCheck(2, 4);

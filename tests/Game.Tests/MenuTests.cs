@@ -73,5 +73,35 @@ namespace Game.Tests
             Assert.StartsWith("== MapGUI ==", GameHost.Screen());
             Assert.DoesNotContain("15,000", GameHost.Screen());
         }
+
+        [Fact]
+        public void MusicBloodAndControlsSetInTheOptionsAreKeptAfterARestart()
+        {
+            Tap("btn_options");
+            Tap("btn_music_on");
+            Tap("btn_blood_on");
+            Tap("btn_control_tilt");
+            Assert.True(GameHost.Start());
+            Tap("btn_options");
+            string screen = GameHost.Screen();
+            Assert.Contains("[btn_music_off]", screen);
+            Assert.Contains("[btn_blood_off]", screen);
+            Assert.Contains("[btn_control_tilt_selected]", screen);
+            Assert.False(player.IsBloodEnabled);
+            Assert.Equal(GfxSettings.eControl.tilt, player.Control);
+        }
+
+        [Fact]
+        public void AConnectedControllerMovesTheHighlightAndPressesTheHighlightedButton()
+        {
+            GameHost.Key("RightArrow");
+            Assert.DoesNotContain("<- highlighted", GameHost.Screen());   // no controller yet
+            GameHost.Execute("controller on");
+            Assert.Contains("[btn_play]  <- highlighted", GameHost.Screen());
+            GameHost.Key("RightArrow");
+            Assert.Contains("[btn_options]  <- highlighted", GameHost.Screen());
+            GameHost.Key("Return");
+            Assert.Contains("== OptionsGUI ==", GameHost.Screen());
+        }
     }
 }

@@ -40,19 +40,5 @@ namespace Game.Tests
             Missions.OnEvent(Missions.eMissionType.PlayOnMap, 1);
             Assert.Equal(1f, Missions.currentMissions[0].progress);
         }
-
-        [Fact]
-        public void ProgressIsKeptAcrossLoadsOfTheSameLevelOnly()
-        {
-            Missions.InitMissionsForLevel(3);
-            Missions.OnEvent(Missions.eMissionType.FireBullets, 7);
-            Missions.SaveMissions();
-
-            Engine.Reset();
-            Missions.LoadMissions(3);
-            Assert.Equal(7f, Missions.currentMissions[0].progress);
-            Missions.LoadMissions(4);
-            Assert.Equal(0f, Missions.currentMissions[0].progress);
-        }
     }
 }

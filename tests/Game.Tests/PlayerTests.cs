@@ -7,19 +7,6 @@ namespace Game.Tests
     public class PlayerTests : EngineTest
     {
         [Fact]
-        public void WeaponIsBoughtThenUpgradedAtItsMagazinePrice()
-        {
-            Player player = new Player();
-            Weapon.WeaponParams shotgun = Weapon.weaponParams[Weapon.eWeaponID.ShotGun];
-            player.Cash = shotgun.price + shotgun.magazinePrices[0];
-            Assert.True(player.BuyWeapon(Weapon.eWeaponID.ShotGun));
-            Assert.True(player.UpgradeWeapon(Weapon.eWeaponID.ShotGun));
-            Assert.Equal(1, player.GetWeaponUpgrade(Weapon.eWeaponID.ShotGun));
-            Assert.Equal(0, player.Cash);
-            Assert.False(player.UpgradeWeapon(Weapon.eWeaponID.ShotGun));
-        }
-
-        [Fact]
         public void EnergyComesBackOverTimeAndByFullRecharge()
         {
             Player player = new Player();

@@ -54,5 +54,27 @@ namespace Game.Tests
             Assert.DoesNotContain(GUILayer.layers, l => l is IAPScreenGUI);
             Assert.False(MenuLayer.mainCamera.enabled);
         }
+
+        [Fact]
+        public void TheDoubleCashOfferComesWithDriveOnTheResultsOfEvery27thDay()
+        {
+            player.Day = 26;   // the run makes it the 27th
+            Drive();
+            for (int i = 0; i < 300 && !GameHost.Screen().Contains("[btn_continue] Continue\n  [btn_moregames]"); i++) GameHost.Wait(1);
+            Tap("btn_continue");
+            GameHost.Wait(10);
+            Tap("btn_restart");
+            Assert.StartsWith("== OfferDoubleCashGUI ==", GameHost.Screen());
+            Tap("btn_buynow");   // the store knows no product
+            Assert.Contains(Localization.Localize("POPUP_no_internet"), GameHost.Screen());
+            Tap("btn_ok");
+            Tap("btn_cancel");
+            Assert.Equal("== ResultsGUI ==", GameHost.Screen().Split('\n')[0]);
+            Assert.DoesNotContain("OfferDoubleCashGUI", GameHost.Screen());
+            Assert.False(player.Has_IAP_DoubleCoins);
+
+            Tap("btn_restart");   // now it drives again
+            Assert.StartsWith("== StartGameModeGUI ==", GameHost.Screen());
+        }
     }
 }

@@ -143,13 +143,22 @@ namespace Game.Tests
             Tap("btn_garage");
             GameHost.Wait(2);
             player.Level = 7;   // where the shotgun, the second card, unlocks
+            player.Cash = 11500;
             Tap("btn_weapon_select");
             Assert.True(player.HasWeapon(Weapon.eWeaponID.ShotGun));
+            Tap("p_WeaponInfoGUI/btn_buy_weapon#1");   // the flamethrower (level 14) unlocked now, at its price
+            Assert.True(player.HasWeapon(Weapon.eWeaponID.FlameThrower));
+            Assert.Equal(1500, player.Cash);
+            Tap("p_WeaponInfoGUI/btn_ammo_buy#2");   // the shotgun's ammo, at its first magazine price
+            Assert.Equal(0, player.Cash);
+            Tap("p_WeaponInfoGUI/btn_ammo_buy#2");
+            Assert.Contains("== NotEnoughMoneyGUI ==", GameHost.Screen());
+            Tap("btn_ok");
             Tap("p_WeaponInfoGUI/btn_bgr#2");
             Tap("btn_close");
             Tap("btn_play"); Tap("MapItemGUI_desert/btn_bgr"); Tap("btn_start");
             Assert.Equal(Weapon.eWeaponID.ShotGun, Mounted.ID);
-            Assert.Equal(6, Ammo);
+            Assert.Equal(9, Ammo);   // the upgraded magazine
         }
 
         [Fact]
@@ -199,17 +208,92 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheEngineRunsAgainInARunRestartedFromThePauseMenu()
+        public void ThePauseMenuResumesRestartsOrGoesToTheGarage()
         {
             Drive();
             GameHost.Wait(2);
             Tap("btn_pause");
+            Assert.Equal(GameMode.eState.paused, game.State);
+            float z = game.vehicle.transform.position.z;
+            GameHost.Wait(1);
+            Assert.Equal(z, game.vehicle.transform.position.z);
+            Tap("btn_back");   // Resume
+            GameHost.Wait(1);
+            Assert.Equal(GameMode.eState.inprogress, game.State);
+            Assert.True(game.vehicle.transform.position.z > z + 10);
+
+            Tap("btn_pause");
             Tap("btn_restart");
             GameHost.Wait(1);
+            Assert.Contains("== StartGameModeGUI ==", GameHost.Screen());
             AudioSource engine = game.vehicle.vPhysics.vSound.engineSource;
             engine.clip = new AudioClip { name = "engine" };
             Tap("btn_start");
-            Assert.True(engine.isPlaying);
+            Assert.True(engine.isPlaying);   // the engine runs again in the new run
+
+            GameHost.Wait(2);
+            Tap("btn_pause");
+            Tap("btn_garage");
+            GameHost.Wait(2);
+            Assert.StartsWith("== GarageGUI ==", GameHost.Screen());
+        }
+
+        // What the game writes to the log while the command runs.
+        static string Log(string command)
+        {
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter error = System.Console.Error;
+            System.Console.SetError(log);
+            try { GameHost.Execute(command); }
+            finally { System.Console.SetError(error); }
+            return log.ToString();
+        }
+
+        [Fact]
+        public void TheHomeButtonPausesTheRunAndSchedulesTheNotificationsAsQuittingDoes()
+        {
+            Drive();
+            GameHost.Wait(2);
+            string log = Log("background");
+            Assert.Contains("== PauseGUI ==", GameHost.Screen());
+            Assert.Equal(GameMode.eState.paused, game.State);
+            foreach (int days in new[] { 1, 2, 3 })
+                Assert.Contains("Notification in " + days * 86400 + " s: ", log);
+
+            GameHost.Execute("foreground");
+            Assert.Contains("Notification in 86400 s: ", Log("quit"));
+        }
+
+        [Fact]
+        public void ARunWithTheInstantBeastPerkStartsInBeastMode()
+        {
+            player.Level = 5;   // where the perk unlocks
+            player.Cash = 200;
+            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialBeastMode = true;
+            OpenDesertStartScreen();
+            Tap("perkGUIPrefab/btn_bgr");
+            Tap("btn_start");
+            GameHost.Wait(2);
+            Assert.True(CGame.menuLayer.hud.fx_nitro.isPlaying);
+            Hit(RoadObject.eType.roadblock_brick);   // smashed unharmed
+            Assert.Equal(100f, game.vehicle.Life);
+        }
+
+        [Fact]
+        public void ARoadblockHitStartsTheNoHitDistanceAgain()
+        {
+            player.Level = 4;   // whose missions hold "drive 1 km without hitting a roadblock"
+            Assert.True(GameHost.Start());
+            Drive();
+            Missions.Mission noHit = Missions.currentMissions[1];
+            Assert.Equal(Missions.eMissionType.DontHitRoadObjectForXKMeters, noHit.type);
+            while (game.vehicle.transform.position.z < 600) Engine.Frame();
+            Hit(RoadObject.eType.roadblock_brick);
+            float before = noHit.progress;
+            Assert.InRange(before, 0.6f, 0.62f);
+            while (game.vehicle.transform.position.z < 1100) Engine.Frame();
+            Assert.False(noHit.IsCompleted());
+            Assert.Equal(before, noHit.progress);
         }
     }
 }

@@ -50,7 +50,8 @@ namespace Game.Tests
         /// <summary>From the desert map's start screen into a run, the in-run tutorials (which pause it) seen before.</summary>
         protected static void Drive()
         {
-            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode = true;
+            player.IngameTutorialStart = player.IngameTutorialSteering = player.IngameTutorialCrash = player.IngameTutorialBeastMode
+                = player.IngameTutorialCombo = player.IngameTutorialJumper = true;
             OpenDesertStartScreen();
             Tap("btn_start");
         }
