@@ -152,11 +152,9 @@ public static class GameHost
                 Transform slot = Element(pattern.transform, type, new Vector3(float.Parse(e[1], CultureInfo.InvariantCulture), 0, float.Parse(e[2], CultureInfo.InvariantCulture)));
                 if (!e[0].StartsWith("powerup_coin_pattern")) continue;
                 for (int c = 0; c < 5; c++)
-                {
-                    float x = type == RoadObject.eType.powerup_coin_pattern_left ? -c : type == RoadObject.eType.powerup_coin_pattern_right ? c : 0;
-                    if (type == RoadObject.eType.powerup_coin_pattern_double) Element(slot, type, new Vector3(-1.5f, 0, 4 * c));
-                    Element(slot, type, new Vector3(type == RoadObject.eType.powerup_coin_pattern_double ? 1.5f : x, 0, 4 * c));
-                }
+                    foreach (float x in type == RoadObject.eType.powerup_coin_pattern_double ? new[] { -1.5f, 1.5f }
+                        : new float[] { type == RoadObject.eType.powerup_coin_pattern_left ? -c : type == RoadObject.eType.powerup_coin_pattern_right ? c : 0 })
+                        Element(slot, type, new Vector3(x, 0, 4 * c));
             }
         }
         return parent;
