@@ -127,7 +127,9 @@ namespace UnityEngine
                         continue;
                     }
                     // One contact point: the middle of the overlap.
-                    Vector3 point = ba.center - Vector3.Scale(new Vector3(Math.Sign(d.x), Math.Sign(d.y), Math.Sign(d.z)), ba.extents - (reach - new Vector3(Math.Abs(d.x), Math.Abs(d.y), Math.Abs(d.z))) * 0.5f);
+                    Vector3 low = ba.center - ba.extents, high = ba.center + ba.extents, otherLow = bb.center - bb.extents, otherHigh = bb.center + bb.extents;
+                    Vector3 point = new Vector3(Mathf.Max(low.x, otherLow.x) + Mathf.Min(high.x, otherHigh.x), Mathf.Max(low.y, otherLow.y) + Mathf.Min(high.y, otherHigh.y),
+                        Mathf.Max(low.z, otherLow.z) + Mathf.Min(high.z, otherHigh.z)) * 0.5f;
                     Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
                     SendContact(a.gameObject, "OnCollisionEnter", new Collision { collider = b, rigidbody = rb, relativeVelocity = vb - va,
                         contacts = new[] { new ContactPoint { point = point, normal = d.normalized } } });
