@@ -65,7 +65,8 @@ namespace Game.Tests
             GameHost.Wait(10);
             Tap("btn_restart");
             Assert.StartsWith("== OfferDoubleCashGUI ==", GameHost.Screen());
-            Tap("btn_buynow");   // the store knows no product
+            GameHost.Execute("network off");
+            Tap("btn_buynow");
             Assert.Contains(Localization.Localize("POPUP_no_internet"), GameHost.Screen());
             Tap("btn_ok");
             Tap("btn_cancel");

@@ -30,10 +30,11 @@ namespace Game.Tests
             Tap("btn_cancel");
 
             GameHost.Execute("network on");
-            Tap("btn_iap");
-            Assert.Contains("lbl_cash: Go premium", Screen());
-            Tap("p_IAPScreenGUIItem/btn_buy#1");
+            Tap("btn_upgrade");
+            Assert.Contains("lbl_value: $6.99", Screen());
+            Tap("btn_buynow");   // the request reaches billing and the offer closes
             GameHost.Wait(1);
+            Assert.DoesNotContain("OfferGoPremiumGUI", Screen());
             Assert.DoesNotContain(Paid(), Screen());
             Assert.DoesNotContain(Localization.Localize("POPUP_no_internet"), Screen());
             Assert.Equal(0, player.Cash);
