@@ -56,11 +56,11 @@ public class TutorialSystem
 
 	public static bool HasActiveTutorialOnGUI(GUILayer layer)
 	{
-		return shown.Exists(t => t.layer == layer && t.arrow != null);
+		return shown.Exists(t => t.layer == layer && t.arrow != null && t.arrow.activeInHierarchy);
 	}
 
 	public static bool HasActiveTutorialOnGUIById(Tutorial.eID id, GUILayer layer)
 	{
-		return shown.Exists(t => t.id == id && t.layer == layer && t.arrow != null);
+		return shown.Exists(t => t.id == id && t.layer == layer && t.arrow != null && t.arrow.activeInHierarchy);
 	}
 }

@@ -102,6 +102,17 @@ namespace Game.Tests
             Assert.Contains("[btn_options]  <- highlighted", GameHost.Screen());
             GameHost.Key("Return");
             Assert.Contains("== OptionsGUI ==", GameHost.Screen());
+
+            // in the garage the arrows wait for the shown Drive tutorial, not for the buy arrow on the hidden buy button
+            GameHost.Key("Escape");
+            Tap("btn_play");
+            GameHost.Key("RightArrow");
+            Assert.Contains("[btn_play] Drive  <- highlighted", GameHost.Screen());
+            GameHost.Key("Return");
+            Tap("btn_back");
+            GameHost.Key("RightArrow");
+            Assert.DoesNotContain("[btn_play] Drive  <- highlighted", GameHost.Screen());
+            Assert.Contains("<- highlighted", GameHost.Screen());
         }
     }
 }
