@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine for this project: the frame loop (Engine, used by the host and the tests),
-// messages, coroutines, Instantiate, scene loading, Time, Application and Debug.
+// messages, coroutines, Instantiate, scene loading, Time, Application and Debug, and the contacts
+// (OnTriggerEnter / OnCollisionEnter when two colliders begin to overlap).
 using System;
 using System.Collections;
 using System.Collections.Generic;

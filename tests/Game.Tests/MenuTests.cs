@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 4 (tutorials, the back button, the info popup) and issue 2 (Map.BuyMap) through the menus.
+    // The menus: the garage tutorial, the back button, the language and the other options, buying a map, the controller.
     public class MenuTests : HostTest
     {
         public MenuTests() { SkipFirstStartPopups(); }

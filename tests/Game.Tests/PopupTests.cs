@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 8: the popups that the one-name and slip mends let work.
+    // The popups: the special offer, the perk unlock, the store closed by back, the double cash offer.
     public class PopupTests : HostTest
     {
         public PopupTests() { SkipFirstStartPopups(); }

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Issue 11: the start, from the splash to the main menu, and the main menu's ways out.
+    // The start, from the splash to the main menu, and the main menu's ways out.
     public class StartTests : HostTest
     {
         [Fact]
