@@ -130,6 +130,7 @@ public class CameraLogic : MonoBehaviour
         else
         {
             cinematic_mode = false;
+            changeToNormal = true;
             changeToNormal_t = 0;
             changeToNormal_fromPos = pos;
             changeToNormal_fromRot = rot;

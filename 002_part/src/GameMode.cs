@@ -594,8 +594,8 @@ public class GameMode
 				Missions.OnEvent(Missions.eMissionType.GetComboXTimes, zombieKillCombo + 1);
 				Missions.OnEvent(Missions.eMissionType.ReachCombo, zombieKillCombo + 1);
 			} else {
+				LoseCombo(false);
 				CGame.menuLayer.SetHUDCombo(1);
-				current_combo_score = 0;
 			}
 			lastZombieKilledTime = Time.time;
 		}

@@ -39,7 +39,7 @@ public class GarageCamera : MonoBehaviour
 		{
 			camera.fieldOfView = 45.0f;
 			// Undo the lift stored when the weapon was focused.
-			transform.Translate(Vector3.down * upped);
+			transform.position += Vector3.down * upped;
 			transform.LookAt(new Vector3(0, 1, 1));
 		}
 		else
@@ -47,7 +47,7 @@ public class GarageCamera : MonoBehaviour
 			camera.fieldOfView = 20.0f;
 			// E.g. weapon y 2 and camera y 2.4 give a lift of 2 - 0.96 = 1.04.
 			upped = rotationCenter_Weapon.y - transform.position.y * 0.4f;
-			transform.Translate(Vector3.up * upped);
+			transform.position += Vector3.up * upped;
 			transform.LookAt(rotationCenter_Weapon);
 		}
 	}
@@ -55,16 +55,21 @@ public class GarageCamera : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		transform.RotateAround(rotationCenter, Vector3.down, Random.Range(40f, 70f));
 		transform.position = new Vector3(-5.5f, 2.4f, -4f);
 		transform.eulerAngles = new Vector3(10.9f, 50, 0);
+		transform.RotateAround(rotationCenter, Vector3.down, Random.Range(40f, 70f));
 	}
 	
 	
 	// Update is called once per frame
 	void Update ()
 	{
-		// Input is ignored while an ad is shown; drag state is kept.
+		if(Input.GetMouseButtonUp(0))
+		{
+			isDown = false;
+		}
+		
+		// Input other than a release is ignored while an ad is shown; drag state is kept.
 		if(PluginManager.ads != null && PluginManager.ads.IsImpressionVisible()) return;
 
 		if(Input.GetMouseButtonDown(0))
@@ -74,11 +79,6 @@ public class GarageCamera : MonoBehaviour
 				isDown = true;
 				dragStart = Input.mousePosition;
 			}
-		}
-		
-		if(Input.GetMouseButtonUp(0))
-		{
-			isDown = false;
 		}
 		
 		

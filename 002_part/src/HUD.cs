@@ -738,12 +738,13 @@ public class HUD : GUIMenu
 	}
 	
 	/// <summary>
-	/// Waits 0.75 s before showing the revive offer. If ResetDeathType has cleared the state in
-	/// the meantime, it switches to none and hides the GUI instead. After that the offer stays open
-	/// for 2.5 s.
+	/// Takes the death type at once, then waits 0.75 s before showing the revive offer. If
+	/// ResetDeathType has cleared the state in the meantime, it switches to none and hides the GUI
+	/// instead. After that the offer stays open for 2.5 s.
 	/// </summary>
 	public IEnumerator ShowRevive(GameMode.eDeathType deathType, int pValue)
 	{
+		_deathType = deathType;
 		yield return new WaitForSeconds(0.75f);
 		
 		// A restart after running out of fuel (ResetDeathType) cancels the pending offer.

@@ -99,7 +99,7 @@ public class IAPScreenGUI : GUIPopup {
         btn_restore.OnPressInput = OnRestore;
 
         // Order matters: index 0 is back, 1 is restore, then buy and get-more for each item in
-        // list order. ReInitByController relies on this.
+        // list order; only the shown ones stay. ReInitByController relies on this.
         List<UIButton> optionButtons = new List<UIButton>() {btn_back, btn_restore};
 
         foreach (IAPScreenGUIItem item in iapScreenGUIItems) {
@@ -188,9 +188,13 @@ public class IAPScreenGUI : GUIPopup {
     }
 
     protected override void ReInitByController() {
-        // Indices below 2 are back and restore, not pack rows.
-        if (_selectedOkButton >= 2)
-            packs_scr_list.ScrollToItem(_selectedOkButton - 2, 0);
+        // Indices below 2 are back and restore, not pack rows. The others are the shown buttons of
+        // the rows, whose even rows are in the first list and odd rows in the second.
+        if (_selectedOkButton >= 2 && _selectedOkButton < _okButtons.Count) {
+            UIButton selected = _okButtons[_selectedOkButton];
+            int row = iapScreenGUIItems.FindIndex(item => item.btn_buy == selected || item.btn_get_more == selected);
+            (row % 2 == 0 ? packs_scr_list : packs_scr_list_2).ScrollToItem(row / 2, 0);
+        }
     }
 
     void PositionThis() {

@@ -71,8 +71,8 @@ public class IAPScreenGUIItem : MonoBehaviour {
         }
         lbl_cash.SetText(text);
 
-        string realValue = string.Empty;
-        // Left as string.Empty when the store returns no product for this ID.
+        string realValue = null;
+        // Left null when the store returns no product for this ID.
         if (PluginManager.iap.GetIAPProduct(_package.ID) != null) {
             realValue = PluginManager.iap.GetIAPProduct(_package.ID).formattedPrice;
         }

@@ -55,7 +55,8 @@ public class MainMenuGUI : GUIMenu
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-        PluginManager.social.OnLoggedIn -= OnFacebookLoggedIn;
+		if(PluginManager.social != null)
+	        PluginManager.social.OnLoggedIn -= OnFacebookLoggedIn;
 	}
 	
 	private void Awake()

@@ -149,6 +149,9 @@ public class MapGUI : GUIPopup
 	// UserCashInfoGUI
 	private void InitUserCashInfoGUI()
 	{
+		// A second Init replaces the widget of the first.
+		if (userCashInfoGUI != null)
+			Destroy(userCashInfoGUI.gameObject);
 		userCashInfoGUI = Instantiate(userCashInfoGUIPrefab) as UserCashInfoGUI;
 		userCashInfoGUI.transform.parent = this.transform;
 		// Temporary spot only; PositionThis later moves it to the top-right corner.

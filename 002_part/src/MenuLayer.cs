@@ -41,7 +41,10 @@ public class MenuLayer : MonoBehaviour
 	
 	public void ShowMainMenuGUI()
 	{
-		mainCamera = Camera.main;
+		// Camera.main is null while the menu is already open (its camera is disabled), so the
+		// stored camera is kept then.
+		if (Camera.main != null)
+			mainCamera = Camera.main;
 		
 		CGame.lastGarageMenu = 0;
 		

@@ -52,6 +52,10 @@ public class MissionInfoGUI : MonoBehaviour
         {
             _showAnimSpeed = 0.0f;
         }
+        else
+        {
+            _showAnimSpeed = 0.065f;
+        }
 
         _dontLevelup = dontLevelup;
 
@@ -310,7 +314,6 @@ public class MissionInfoGUI : MonoBehaviour
         // check still run here, because this path returns without reaching the common tail below.
         if (!wasChange)
         {
-            isAllAnimationsCompleted = true;
             // With _dontLevelup set, lastProgress is not advanced and the run is not ended, so the
             // same deltas would animate again on a later show.
             if (!_dontLevelup)
@@ -339,9 +342,10 @@ public class MissionInfoGUI : MonoBehaviour
                 // above must come first.
                 Missions.InitMissionsForLevel(CGame.Instance.player.Level);
                 // This re-renders the new missions with zero animation time. That starts another
-                // AnimateMissionProgress, which sets the skip buttons and the completion flag for
-                // the new set.
+                // AnimateMissionProgress, which sets the skip buttons for the new set; the
+                // completion flag it raises waits for the unlock popups below.
                 InitMissionInfos(true);
+                isAllAnimationsCompleted = false;
                 Gamelogic.Instance.gameMode.vehicle.UpdateAvailableWeapons();
 
                 if (!CGame.Instance.player.Has_IAP_UnlockedAllItem)
@@ -351,6 +355,7 @@ public class MissionInfoGUI : MonoBehaviour
                     yield return CGame.Instance.StartCoroutine(ShowUnlockedItems(CGame.Instance.player.Level));
                 }
             }
+            isAllAnimationsCompleted = true;
             yield break;
         }
 
@@ -365,7 +370,7 @@ public class MissionInfoGUI : MonoBehaviour
                 {
                     // The completed label pulses between scale 1 and 1.2, and only while it is
                     // visible, which means the mission was already complete before this run.
-                    lbl_mission_1_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (elapsedTime / 2.0f)));
+                    lbl_mission_1_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (animTime / 2.0f)));
                 }
                 // Mathf.Lerp clamps its factor to 0..1, so a last frame whose elapsedTime runs
                 // past animTime still yields the goal value. Example: lastProgress 200, progress
@@ -424,7 +429,7 @@ public class MissionInfoGUI : MonoBehaviour
             {
                 if (lbl_mission_2_completed.gameObject.activeSelf)
                 {
-                    lbl_mission_2_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (elapsedTime / 2.0f)));
+                    lbl_mission_2_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (animTime / 2.0f)));
                 }
                 progress[1] = Mathf.Lerp(Missions.currentMissions[1].lastProgress, Missions.currentMissions[1].progress, elapsedTime / animTime);
                 SpriteTextExtensions.SetText(lbl_mission_2_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[1].type == Missions.eMissionType.ReachDistance || Missions.currentMissions[1].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[1].goal - progress[1])) : (Util.FormatCash((int)(Missions.currentMissions[1].goal - progress[1]))))));
@@ -465,7 +470,7 @@ public class MissionInfoGUI : MonoBehaviour
             {
                 if (lbl_mission_3_completed.gameObject.activeSelf)
                 {
-                    lbl_mission_3_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (elapsedTime / 2.0f)));
+                    lbl_mission_3_completed.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one * 1.2f, 1.0f - Mathf.Abs((elapsedTime - animTime / 2.0f) / (animTime / 2.0f)));
                 }
                 progress[2] = Mathf.Lerp(Missions.currentMissions[2].lastProgress, Missions.currentMissions[2].progress, elapsedTime / animTime);
                 SpriteTextExtensions.SetText(lbl_mission_3_remaining, string.Format(Localization.Localize("MISSION_to_go"), ((Missions.currentMissions[2].type == Missions.eMissionType.ReachDistance || Missions.currentMissions[2].type == Missions.eMissionType.DontHitRoadObjectForXKMeters) ? (Util.FormatCash(Missions.currentMissions[2].goal - progress[2])) : (Util.FormatCash((int)(Missions.currentMissions[2].goal - progress[2]))))));
@@ -550,6 +555,7 @@ public class MissionInfoGUI : MonoBehaviour
             CGame.menuLayer.RefreshResultsGUILevel();
             Missions.InitMissionsForLevel(CGame.Instance.player.Level);    
             InitMissionInfos(true);     
+            isAllAnimationsCompleted = false;
             Gamelogic.Instance.gameMode.vehicle.UpdateAvailableWeapons();
 
             if (!CGame.Instance.player.Has_IAP_UnlockedAllItem)

@@ -53,6 +53,7 @@ public class ResultsCoinParticles : MonoBehaviour
 		frequency = Mathf.Max(10f, coinAmount / 50f);
 		startPoint = sp;
 		endPoint = ep;
+		elapsed = 0f;
 		isActive = true;
 		isEndSoundPlayed = false;
 		return duration;
@@ -97,7 +98,7 @@ public class ResultsCoinParticles : MonoBehaviour
 					coins[i].gameObject.SetActive(false);
 				else
 				{
-					coins[i].position = Util.Hermite(path.T1, path.V1, path.T2, path.V1, path.t);
+					coins[i].position = Util.Hermite(path.T1, path.V1, path.T2, path.V2, path.t);
 				}
 			}
 		}

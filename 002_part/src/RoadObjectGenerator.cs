@@ -653,8 +653,8 @@ public class RoadObjectGenerator : MonoBehaviour {
 	
 	private RoadObjectToGenerate rog;
 	/// <summary>
-	/// The center is lifted 1.5 before measuring. Power grows with distance inside the radius, from
-	/// 0 at the center to intensity at the edge. Force is tilted upward by 0.5 before normalising.
+	/// The center is lifted 1.5 before measuring. Power falls with distance inside the radius, from
+	/// intensity at the center to 0 at the edge. Force is tilted upward by 0.5 before normalising.
 	/// </summary>
 	public void OnExplosion(Vector3 pos, float radius, float intensity) {		
 		float sqrRadius = radius*radius;
@@ -672,7 +672,7 @@ public class RoadObjectGenerator : MonoBehaviour {
 				sqrM = difference.sqrMagnitude;  
 				difference.Normalize();			
 				if(sqrM < sqrRadius) {
-					power = (sqrM/sqrRadius)*intensity;
+					power = (1 - sqrM/sqrRadius)*intensity;
 					ro.OnExploded(power, pos);
 					if(ro.rigidbody != null) {
 						ro.rigidbody.WakeUp();

@@ -15,7 +15,7 @@ public class Slicer : MonoBehaviour {
 	
 	/// <summary>
 	/// The first Reset records gib poses as the rest state, and later Resets restore them. Null
-	/// gibs are skipped when saving but not when restoring, so the lists could then be misaligned.
+	/// gibs are skipped when saving and when restoring.
 	/// </summary>
 	public void Reset(){
 		if(!saved){
@@ -24,7 +24,8 @@ public class Slicer : MonoBehaviour {
 		}
 		SetGibs();
 		
-		gibs_parent.gameObject.SetActive(false);
+		if(gibs_parent!=null)
+			gibs_parent.gameObject.SetActive(false);
 		render_parent.gameObject.SetActive(true);
 	}
 	
@@ -37,9 +38,10 @@ public class Slicer : MonoBehaviour {
 	}
 	
 	void SetGibs(){
-		for(int i=0; i<gibs.Count; i++){
-			gibs[i].transform.position=gibPos[i];
-			gibs[i].transform.rotation=gibRot[i];
+		for(int i=0, j=0; i<gibs.Count; i++){
+			if(gibs[i]==null) continue;
+			gibs[i].transform.position=gibPos[j];
+			gibs[i].transform.rotation=gibRot[j++];
 		}
 	}
 	

@@ -81,7 +81,8 @@ public class SoftShadow : MonoBehaviour
                     lowPriTime = 0f;
                     parPos = par.position;
                     tr.position = new Vector3(parPos.x + relPos.x, parPos.y > -0.5f ? 0.08f : -10000f, parPos.z + relPos.z);
-                    tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
+                    if (calcRotate)
+                        tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
                 }
                 break;
             case ePriority.high:
@@ -92,7 +93,8 @@ public class SoftShadow : MonoBehaviour
                     lowPriTime = 0f;
                     parPos = par.position;
                     tr.position = new Vector3(parPos.x + relPos.x, parPos.y > -0.5f ? 0.08f : -10000f, parPos.z + relPos.z);
-                    tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
+                    if (calcRotate)
+                        tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
                 }
                 break;
             case ePriority.realtime:
@@ -106,7 +108,8 @@ public class SoftShadow : MonoBehaviour
                     return;
                 frameCount = 0;
                 tr.position = new Vector3(parPos.x + relPos.x, parPos.y > -0.5f ? 0.08f : -10000f, parPos.z + relPos.z);
-                tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
+                if (calcRotate)
+                    tr.rotation = Quaternion.Euler(90f, par.rotation.eulerAngles.y, 0f);
                 break;
         }
     }

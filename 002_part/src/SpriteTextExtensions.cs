@@ -272,7 +272,8 @@ public static class SpriteTextExtensions {
 			label.InitLanguage();
 			
 			// Shrinks from the starting size in steps of 0.5 until the plain text fits maxWidth,
-			// and maxHeight when that is non-zero. It then puts the tagged text back.
+			// and maxHeight when that is non-zero, or the size is down to 0.5. It then puts the
+			// tagged text back.
 			label.guiText.characterSize = label.startGUITextSize;
 			
 			string _text = label.guiText.text.Trim();
@@ -287,7 +288,7 @@ public static class SpriteTextExtensions {
 			label.guiText.text = label.baseText.Trim();
 			float textWidth = 0f;
 			float textHeight = 0f;
-			while (true)
+			while (label.guiText.characterSize > 0.5f)
 			{
 				textWidth = new TextSize(label.guiText).width;
 				textHeight = new TextSize(label.guiText).height;
@@ -374,6 +375,7 @@ public static class SpriteTextExtensions {
 					if (needLog) Debug.Log("--------llll = " + label.guiText.text);
 					result += "\n";
 					wordsInaRow = 0;
+					++label.numberOfLines;
 					label.guiText.text += "\n";
 				}
 				if (i > 0)
@@ -405,8 +407,8 @@ public static class SpriteTextExtensions {
 					{
 						wordsInaRow--;
 						result += "\n" + t;
+						++label.numberOfLines;
 					}
-					++label.numberOfLines;
 					label.guiText.text = result;
 					wordsInaRow = 1;
 				}

@@ -501,11 +501,11 @@ public class VehiclePhysics : MonoBehaviour
 			wheelRotDamping = Mathf.Max(wheelRotDamping - (Time.deltaTime * 3), 0);
 		}
 		
+		xRot += (velocity.z + wheelRotDamping) * Time.deltaTime * 30;
 		foreach (Transform t in frontWheels)
 		{
 			// The front wheel yaw shows how far steering still lags the target, multiplied by 1.5.
 			float y = ((steerInput * maxTurnAngle) - currentSteering) * 1.5f;
-			xRot += (velocity.z + wheelRotDamping) * Time.deltaTime * 30;
 			t.localRotation = Quaternion.identity;
 			t.Rotate(new Vector3(xRot, y, 0));
 		}

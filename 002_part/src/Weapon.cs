@@ -348,9 +348,8 @@ public class Weapon : MonoBehaviour{
         if (result.Count > 0)
         {
             // When the explosives alone reach targetCount, they fill every slot and zombies are
-            // never looked at. When there are exactly targetCount, the code goes on to the zombie
-            // pass.
-            if (result.Count < wParams.targetCount)
+            // never looked at. With fewer, the code goes on to the zombie pass.
+            if (result.Count == wParams.targetCount)
             {
                 return result;
             }

@@ -108,6 +108,10 @@ public class WeaponInfoGUI : MonoBehaviour
 	
 	private void InitButtons()
 	{
+		// Removing before adding keeps one delegate each when ReInit runs again.
+		btn_bgr.RemoveInputDelegate(OnBtn_Bgr_Input);
+		btn_buy_weapon.RemoveInputDelegate(OnBtn_BuyWeapon_Input);
+		btn_ammo_buy.RemoveInputDelegate(OnBtn_Ammo_Input);
 		btn_bgr.AddInputDelegate(OnBtn_Bgr_Input);
 		btn_buy_weapon.AddInputDelegate(OnBtn_BuyWeapon_Input);
 		btn_ammo_buy.AddInputDelegate(OnBtn_Ammo_Input);
@@ -192,7 +196,7 @@ public class WeaponInfoGUI : MonoBehaviour
 		}
 		
 		// Runs after the "no weapon" branch above and can hide the ammo button again when the maximum
-		// level is reached.
+		// level is reached; it keeps it hidden for "no weapon".
 		InitUpgradePriceComponents();
 		
 		// Az ok gombok miatt kell, hasznalni csak itt szabad!
@@ -213,7 +217,7 @@ public class WeaponInfoGUI : MonoBehaviour
 		}
 		else
 		{
-			btn_ammo_buy.gameObject.SetActive(unlockedWeapon);
+			btn_ammo_buy.gameObject.SetActive(unlockedWeapon && _selectedWeaponParams.ID != Weapon.eWeaponID.None);
 			lbl_upgrade_ammo_price.SetText(Smile.FONT_COLOR_RESULTS_YELLOW + "" + Util.FormatCash(_selectedWeaponParams.magazinePrices[weaponUpgrade]));
 		}
 	}

@@ -64,5 +64,27 @@ namespace Game.Tests
             Missions.LoadMissions(2);
             Assert.Equal(Missions.eMissionType.PlayOnMap, Missions.currentMissions[0].type);
         }
+
+        [Fact]
+        public void TheResultsGoOnOnlyWhenTheLevelUpsUnlockPopupIsClosed()
+        {
+            player.Level = 2;   // level 3 unlocks the jeep
+            Assert.True(GameHost.Start());
+            ToTheStartScreen(2000);
+            Tap("btn_buy_mission_1");
+            Tap("btn_buy_mission_3");   // left: drive 0.8 km
+            Tap("btn_start");
+            GameHost.Wait(60);
+            Tap("btn_close");
+            GameHost.Wait(10);
+            Assert.Contains("== UnlockPopupGUI ==", GameHost.Screen());
+            // The results' records and buttons come only after the popup: not yet right after it is closed.
+            Tap("btn_ok");
+            string screen = GameHost.Screen();
+            Assert.Contains("== Results1GUI ==", screen);
+            Assert.DoesNotContain("[btn_continue]", screen);
+            GameHost.Wait(8);
+            Assert.Contains("[btn_continue]", GameHost.Screen());
+        }
     }
 }

@@ -205,6 +205,16 @@ namespace Game.Tests
             Assert.InRange(banked, comboScore - 3, comboScore + 3);
             Hit(RoadObject.eType.zombie_normal);
             Assert.Contains("lbl_combo_val: X1", GameHost.Screen());
+
+            // A single kill's score, still pending when the next kill comes too late for a combo, is banked too.
+            int killScore = int.Parse(Regex.Match(GameHost.Screen(), @"lbl_plusscore: \+([\d,]+)").Groups[1].Value.Replace(",", ""));
+            GameHost.Wait(GameMode.COMBO_DEADTIME + 1);
+            z0 = game.vehicle.transform.position.z;
+            score0 = game.GetScore();
+            Hit(RoadObject.eType.zombie_normal);
+            GameHost.Wait(1.5f);
+            banked = game.GetScore() - score0 - (game.vehicle.transform.position.z - z0) * 5.25f;
+            Assert.InRange(banked, killScore - 3, killScore + 3);
         }
 
         [Fact]
