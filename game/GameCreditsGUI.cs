@@ -62,9 +62,8 @@ public class GameCreditsGUI : GUIPopup
 	private void InitOkButtons()
 	{
 		btn_back.OnPressInput = OnBack;
-		List<UIButton> list = new List<UIButton>();
-		list.Add(btn_back);
-		List<UIButton> buttons = list;
+		List<UIButton> buttons = new List<UIButton>();
+		buttons.Add(btn_back);
 		// Keeps an earlier selection on re-init; -1 becomes 0.
 		InitOkButtons(buttons, (_selectedOkButton >= 0) ? _selectedOkButton : 0);
 	}
@@ -82,46 +81,42 @@ public class GameCreditsGUI : GUIPopup
 			return;
 		}
 		// Spacers at both ends let the credits scroll in from empty space and out into it.
-		GameObject gameObject = Object.Instantiate(p_GameCreditsStartEmpty) as GameObject;
-		gamecredits_scr_list.AddItem(gameObject.GetComponent<UIListItemContainer>());
-		using (List<GameCredits>.Enumerator enumerator = gameCredits.GetEnumerator())
+		GameObject startSpacer = Object.Instantiate(p_GameCreditsStartEmpty) as GameObject;
+		gamecredits_scr_list.AddItem(startSpacer.GetComponent<UIListItemContainer>());
+		foreach (GameCredits credit in gameCredits)
 		{
-			while (enumerator.MoveNext())
+			// Null entries are skipped. Each entry adds its title, its names, and then a
+			// spacer.
+			if (credit == null)
 			{
-				GameCredits current = enumerator.Current;
-				// Null entries are skipped. Each entry adds its title, its names, and then a
-				// spacer.
-				if (current == null)
-				{
-					continue;
-				}
-				GameCreditsTitle gameCreditsTitle = Object.Instantiate(p_GameCreditsTitle) as GameCreditsTitle;
-				gameCreditsTitle.Init(current.Title);
-				gamecredits_scr_list.AddItem(gameCreditsTitle.GetComponent<UIListItemContainer>());
-				if (current.Names != null)
-				{
-					foreach (string name in current.Names)
-					{
-						GameCreditsName gameCreditsName = Object.Instantiate(p_GameCreditsName) as GameCreditsName;
-						gameCreditsName.Init(name);
-						gamecredits_scr_list.AddItem(gameCreditsName.GetComponent<UIListItemContainer>());
-					}
-				}
-				GameObject gameObject2 = Object.Instantiate(p_GameCreditsEmpty) as GameObject;
-				gamecredits_scr_list.AddItem(gameObject2.GetComponent<UIListItemContainer>());
+				continue;
 			}
+			GameCreditsTitle gameCreditsTitle = Object.Instantiate(p_GameCreditsTitle) as GameCreditsTitle;
+			gameCreditsTitle.Init(credit.Title);
+			gamecredits_scr_list.AddItem(gameCreditsTitle.GetComponent<UIListItemContainer>());
+			if (credit.Names != null)
+			{
+				foreach (string name in credit.Names)
+				{
+					GameCreditsName gameCreditsName = Object.Instantiate(p_GameCreditsName) as GameCreditsName;
+					gameCreditsName.Init(name);
+					gamecredits_scr_list.AddItem(gameCreditsName.GetComponent<UIListItemContainer>());
+				}
+			}
+			GameObject spacer = Object.Instantiate(p_GameCreditsEmpty) as GameObject;
+			gamecredits_scr_list.AddItem(spacer.GetComponent<UIListItemContainer>());
 		}
-		GameObject gameObject3 = Object.Instantiate(p_GameCreditsStartEmpty) as GameObject;
-		gamecredits_scr_list.AddItem(gameObject3.GetComponent<UIListItemContainer>());
+		GameObject endSpacer = Object.Instantiate(p_GameCreditsStartEmpty) as GameObject;
+		gamecredits_scr_list.AddItem(endSpacer.GetComponent<UIListItemContainer>());
 	}
 
 	private void PositionThis()
 	{
-		float num = (float)GfxSettings.Instance().GetScreenWidth() / 2f;
-		float num2 = (float)GfxSettings.Instance().GetScreenHeight() / 2f;
+		float halfWidth = GfxSettings.Instance().GetScreenWidth() / 2f;
+		float halfHeight = GfxSettings.Instance().GetScreenHeight() / 2f;
 		// 150 px left of the right edge and 70 px above the bottom. On 1024x768 this gives (362,
 		// -314).
-		btn_back.transform.localPosition = new Vector3(num - 150f, 0f - num2 + 70f, -5f);
+		btn_back.transform.localPosition = new Vector3(halfWidth - 150f, -halfHeight + 70f, -5f);
 	}
 
 	private void OnBtn_Back_Input(ref POINTER_INFO ptr)
