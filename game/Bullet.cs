@@ -12,7 +12,7 @@ public class Bullet : MonoBehaviour
     private Vector3 targetPos;
 	private RoadObject target;
 	private Weapon.WeaponParams param;
-	private float temp;
+	private float flightDistance;
 	private float time;
 
 	public void Init(Vector3 _startPos, RoadObject _target, Weapon.WeaponParams _param)
@@ -20,8 +20,8 @@ public class Bullet : MonoBehaviour
 		startPos = _startPos;
 		target = _target;
 		param = _param;
-		temp = Vector3.Distance(startPos, target.transform.position + new Vector3(0,1,0));
-		timeSpeed = param.bulletSpeed / temp;
+		flightDistance = Vector3.Distance(startPos, target.transform.position + new Vector3(0,1,0));
+		timeSpeed = param.bulletSpeed / flightDistance;
 
         Vector4 p = target.transform.position + new Vector3(0,1,0);
 
@@ -43,7 +43,7 @@ public class Bullet : MonoBehaviour
         target = null;
         targetPos = _targetPos;
         param = _param;
-        temp = Vector3.Distance(startPos, targetPos);
+        flightDistance = Vector3.Distance(startPos, targetPos);
         timeSpeed = param.bulletSpeed / Vector3.Distance(startPos, targetPos);
         transform.LookAt(_targetPos);
         isActive = true;
@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour
 			return;
 
 		time += Time.deltaTime * timeSpeed;
-		time += (Gamelogic.GameMode().vehicle.rigidbody.velocity.magnitude / temp) * Time.deltaTime;
+		time += (Gamelogic.GameMode().vehicle.rigidbody.velocity.magnitude / flightDistance) * Time.deltaTime;
 		if (time > 1)
 			time = 1;
 

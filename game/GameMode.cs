@@ -423,13 +423,11 @@ public class GameMode
 		* vehicle.getCashBonus (Vehicle.eVehicleAbilities.ExtraCash_50)
 		* vehicle.getCashBonus (Vehicle.eVehicleAbilities.ExtraCash_75);
 		
-		float modifierKitchen = vhcBonus;
-		
-		int distanceCash = Mathf.FloorToInt(results.Distance * 0.075f * modifierKitchen);
+		int distanceCash = Mathf.FloorToInt(results.Distance * 0.075f * vhcBonus);
 		// roadCash and burnedVehiclesCash are overwritten with their scaled values, so they hold
 		// the scaled amounts from this point on.
-		roadCash = Mathf.FloorToInt(roadCash * modifierKitchen);
-		burnedVehiclesCash = Mathf.FloorToInt(burnedVehiclesCash * modifierKitchen);
+		roadCash = Mathf.FloorToInt(roadCash * vhcBonus);
+		burnedVehiclesCash = Mathf.FloorToInt(burnedVehiclesCash * vhcBonus);
 		
 		int CashReward = distanceCash + roadCash + burnedVehiclesCash;
 		

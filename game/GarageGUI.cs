@@ -312,8 +312,8 @@ public class GarageGUI : GUIMenu
         // 5 fills 0.4. The float cast avoids integer division, which would give 0.
         pb_upgrade_armor_lvl.Value = (armor_lvl) / ((float)Vehicle.MAX_VEHICLE_UPGRADE);
 
-        int speed_lvl = CGame.Instance.player.GetVehicleUpgrade(_selectedVehicleParams.ID, 2);
-        pb_upgrade_fuel_lvl.Value = (speed_lvl) / ((float)Vehicle.MAX_VEHICLE_UPGRADE);
+        int fuel_lvl = CGame.Instance.player.GetVehicleUpgrade(_selectedVehicleParams.ID, 2);
+        pb_upgrade_fuel_lvl.Value = (fuel_lvl) / ((float)Vehicle.MAX_VEHICLE_UPGRADE);
 
         InitUpgradePriceComponents();
         go_car_info_comps.SetActive(CGame.Instance.player.HasVehicle(_selectedVehicleParams.ID));
@@ -370,7 +370,7 @@ public class GarageGUI : GUIMenu
     /// </summary>
     private void InitUpgradePriceComponents() {
         int armor_lvl = CGame.Instance.player.GetVehicleUpgrade(_selectedVehicleParams.ID, 1);
-        int speed_lvl = CGame.Instance.player.GetVehicleUpgrade(_selectedVehicleParams.ID, 2);
+        int fuel_lvl = CGame.Instance.player.GetVehicleUpgrade(_selectedVehicleParams.ID, 2);
         if (armor_lvl >= Vehicle.MAX_VEHICLE_UPGRADE) {
             ps_upgrade_armor_price.gameObject.SetActive(false);
         }
@@ -379,12 +379,12 @@ public class GarageGUI : GUIMenu
             lbl_upgrade_armor_price.SetText(Smile.FONT_COLOR_RESULTS_YELLOW + "" + Util.FormatCash(_selectedVehicleParams.price_armor[armor_lvl]));
         }
 
-        if (speed_lvl >= Vehicle.MAX_VEHICLE_UPGRADE) {
+        if (fuel_lvl >= Vehicle.MAX_VEHICLE_UPGRADE) {
             ps_upgrade_fuel_price.gameObject.SetActive(false);
         }
         else {
             ps_upgrade_fuel_price.gameObject.SetActive(true);
-            lbl_upgrade_fuel_price.SetText(Smile.FONT_COLOR_RESULTS_YELLOW + "" + Util.FormatCash(_selectedVehicleParams.price_fuel[speed_lvl]));
+            lbl_upgrade_fuel_price.SetText(Smile.FONT_COLOR_RESULTS_YELLOW + "" + Util.FormatCash(_selectedVehicleParams.price_fuel[fuel_lvl]));
         }
     }
 

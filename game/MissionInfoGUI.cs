@@ -199,11 +199,11 @@ public class MissionInfoGUI : MonoBehaviour
             return;
         }
 
-        bool isTemp = false;
+        bool wasCompleted = false;
 
         // The row counts as complete if the previously shown progress has reached the goal. It
         // does not use this run's progress, which is revealed later by the animation.
-        isTemp = Missions.currentMissions[0].lastProgress >= Missions.currentMissions[0].goal;
+        wasCompleted = Missions.currentMissions[0].lastProgress >= Missions.currentMissions[0].goal;
 
         SpriteTextExtensions.SetText(lbl_mission_1_info, Missions.currentMissions[0].info);
         // The font size shrinks with text length: under 35 characters uses 34, 35 to 41 uses 31,
@@ -232,10 +232,10 @@ public class MissionInfoGUI : MonoBehaviour
 
         lbl_mission_1_info.gameObject.SetActive(true);
         // Exactly one of "remaining" and "completed" is visible for each row.
-        lbl_mission_1_remaining.gameObject.SetActive(!isTemp);
-        lbl_mission_1_completed.gameObject.SetActive(isTemp);
+        lbl_mission_1_remaining.gameObject.SetActive(!wasCompleted);
+        lbl_mission_1_completed.gameObject.SetActive(wasCompleted);
 
-        isTemp = Missions.currentMissions[1].lastProgress >= Missions.currentMissions[1].goal;
+        wasCompleted = Missions.currentMissions[1].lastProgress >= Missions.currentMissions[1].goal;
         SpriteTextExtensions.SetText(lbl_mission_2_info, Missions.currentMissions[1].info);
         if (SpriteTextExtensions.GetText(lbl_mission_2_info).Length < 35)
         {
@@ -253,10 +253,10 @@ public class MissionInfoGUI : MonoBehaviour
         pb_mission_2.Value = Missions.currentMissions[1].lastProgress / Missions.currentMissions[1].goal;
         SpriteTextExtensions.SetText(lbl_mission_2_skipvalue, Smile.FONT_COLOR_RESULTS_YELLOW + string.Empty + Util.FormatCash(Missions.currentMissions[1].skipValue));
         lbl_mission_2_info.gameObject.SetActive(true);
-        lbl_mission_2_remaining.gameObject.SetActive(!isTemp);
-        lbl_mission_2_completed.gameObject.SetActive(isTemp);
+        lbl_mission_2_remaining.gameObject.SetActive(!wasCompleted);
+        lbl_mission_2_completed.gameObject.SetActive(wasCompleted);
 
-        isTemp = Missions.currentMissions[2].lastProgress >= Missions.currentMissions[2].goal;
+        wasCompleted = Missions.currentMissions[2].lastProgress >= Missions.currentMissions[2].goal;
         SpriteTextExtensions.SetText(lbl_mission_3_info, Missions.currentMissions[2].info);
         if (SpriteTextExtensions.GetText(lbl_mission_3_info).Length < 35)
         {
@@ -274,8 +274,8 @@ public class MissionInfoGUI : MonoBehaviour
         pb_mission_3.Value = Missions.currentMissions[2].lastProgress / Missions.currentMissions[2].goal;
         SpriteTextExtensions.SetText(lbl_mission_3_skipvalue, Smile.FONT_COLOR_RESULTS_YELLOW + string.Empty + Util.FormatCash(Missions.currentMissions[2].skipValue));
         lbl_mission_3_info.gameObject.SetActive(true);
-        lbl_mission_3_remaining.gameObject.SetActive(!isTemp);
-        lbl_mission_3_completed.gameObject.SetActive(isTemp);
+        lbl_mission_3_remaining.gameObject.SetActive(!wasCompleted);
+        lbl_mission_3_completed.gameObject.SetActive(wasCompleted);
 
         // Animation time is zero when the caller forces an instant show or when this is a
         // re-render after a skip or level-up. Otherwise the bars animate over 0.75 seconds. The

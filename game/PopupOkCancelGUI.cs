@@ -66,9 +66,9 @@ public class PopupOkCancelGUI : GUIPopup
     {
         this.btn_ok.OnPressInput = OnOk;
         this.btn_cancel.OnPressInput = OnCancel;
-        var btagons = new System.Collections.Generic.List<UIButton> { btn_ok, btn_cancel };
+        var buttons = new System.Collections.Generic.List<UIButton> { btn_ok, btn_cancel };
         // A negative selection index falls back to the first button (OK).
-        InitOkButtons(btagons, _selectedOkButton >=0 ? _selectedOkButton : 0);
+        InitOkButtons(buttons, _selectedOkButton >=0 ? _selectedOkButton : 0);
     }
     void OnBtn_Ok_Input(ref POINTER_INFO ptr)
     {

@@ -81,9 +81,9 @@ public class RateNowPopupGUI : GUIPopup
 
         // List order is rate, later, never, unlike the on-screen field order; a selection index
         // refers to this list.
-        var btagons = new System.Collections.Generic.List<UIButton> { btn_rate, btn_later, btn_never };
+        var buttons = new System.Collections.Generic.List<UIButton> { btn_rate, btn_later, btn_never };
         // A negative selection falls back to index 0, the rate button.
-        InitOkButtons(btagons, _selectedOkButton >= 0 ? _selectedOkButton : 0);
+        InitOkButtons(buttons, _selectedOkButton >= 0 ? _selectedOkButton : 0);
     }
 
     void OnBtn_Rate_Input(ref POINTER_INFO ptr)

@@ -83,8 +83,8 @@ public class RemindPopupGUI : GUIPopup
         btn_buy.OnPressInput = OnBuy;
 		btn_upgrade.OnPressInput = OnUpgrade;
 
-        var btagons = new System.Collections.Generic.List<UIButton> { btn_ok, btn_buy, btn_upgrade };
-        InitOkButtons(btagons, _selectedOkButton >= 0 ? _selectedOkButton : 0);
+        var buttons = new System.Collections.Generic.List<UIButton> { btn_ok, btn_buy, btn_upgrade };
+        InitOkButtons(buttons, _selectedOkButton >= 0 ? _selectedOkButton : 0);
     }
 
     void LateUpdate()

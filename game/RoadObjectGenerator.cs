@@ -518,21 +518,21 @@ public class RoadObjectGenerator : MonoBehaviour {
 							
 				int currentObjectsToGenCount = currentObjectsToGen.Count;
 				
-				Transform rot;
+				Transform slot;
 				Vector3 gotPos;
 				Quaternion defrot = Quaternion.identity;
 				for(int i2 = 0; i2 < currentObjectsToGenCount; i2++) {
 					cnt++;
-					rot = currentObjectsToGen[i2].transform;
-					Ray down = new Ray(rot.position+(Vector3.up*15), Vector3.down);
+					slot = currentObjectsToGen[i2].transform;
+					Ray down = new Ray(slot.position+(Vector3.up*15), Vector3.down);
 					RaycastHit rh;
 					// Layer mask 512 is layer 9 only. The ray starts 15 above the slot and falls
 					// back to y 0 on a miss.
 					if(Physics.Raycast(down, out rh, 100, 512)) {						
-						gotPos = new Vector3(rot.position.x, rh.point.y, rot.position.z + posZOffset);
+						gotPos = new Vector3(slot.position.x, rh.point.y, slot.position.z + posZOffset);
 					}
 					else{
-						gotPos = new Vector3(rot.position.x, 0, rot.position.z + posZOffset);
+						gotPos = new Vector3(slot.position.x, 0, slot.position.z + posZOffset);
 					}
 					
 					// Objects not in a full roadblock face forward or backward ±50°. Jumpers, and

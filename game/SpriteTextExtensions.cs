@@ -29,8 +29,8 @@ public static class SpriteTextExtensions {
 			
 			textGO.transform.parent = label.transform;
 			
-			float koreaHeight = Localization.Instance.CurrentLanguageId == Language.eLanguage.Japanese ? -5 : 0;
-			textGO.transform.localPosition = new Vector3(0, koreaHeight, -1);
+			float japaneseOffsetY = Localization.Instance.CurrentLanguageId == Language.eLanguage.Japanese ? -5 : 0;
+			textGO.transform.localPosition = new Vector3(0, japaneseOffsetY, -1);
 			textGO.layer = LayerMask.NameToLayer(Localization.Instance.layerName);
 
 			label.guiText = textGO.AddComponent<TextMesh>();
@@ -152,7 +152,7 @@ public static class SpriteTextExtensions {
 			// the tags.
 			label.baseText = label.guiText.text;
 			string _shadowText = label.guiText.text;
-			string colorHowString = Util.ColorToHexString(label.borderColor);
+			string borderColorHex = Util.ColorToHexString(label.borderColor);
 			{
 				// 컬러 파싱
 				while (text.IndexOf("[#", 0) > -1)
@@ -167,12 +167,12 @@ public static class SpriteTextExtensions {
 					if (count == 0)
 					{
 						text = text.Insert(colorIndex, "<color=" + colorStr + ">");
-						_shadowText = _shadowText.Insert(colorIndex, "<color=#" + colorHowString + ">");
+						_shadowText = _shadowText.Insert(colorIndex, "<color=#" + borderColorHex + ">");
 					}
 					else
 					{
 						text = text.Insert(colorIndex, "</color> <color=" + colorStr + ">");
-						_shadowText = _shadowText.Insert(colorIndex, "</color> <color=#" + colorHowString + ">");
+						_shadowText = _shadowText.Insert(colorIndex, "</color> <color=#" + borderColorHex + ">");
 					}
 
 					count++;
@@ -191,7 +191,7 @@ public static class SpriteTextExtensions {
 
 			for (int i = 0; i < label.shadowTexts.Count; i++)
 			{
-				label.shadowTexts[i].text = "<color=#" + colorHowString + ">" + _shadowText + "</color>";
+				label.shadowTexts[i].text = "<color=#" + borderColorHex + ">" + _shadowText + "</color>";
 			}
 			
 			label.UpdateBounds();

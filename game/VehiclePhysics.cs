@@ -717,13 +717,13 @@ public class VehiclePhysics : MonoBehaviour
 					
 					CameraLogic.Instance.ShakeImpulse(collision.relativeVelocity.y * 0.001f);
 					
-					float xRot = tr.rotation.eulerAngles.z;
+					float roll = tr.rotation.eulerAngles.z;
 					
 					if (collision.relativeVelocity.y > 5)
 					{
 						// Sparks show only on hard landings (vertical speed above 5) with the roll
 						// within 10 degrees of level.
-						if (xRot < 10 || xRot > 350)
+						if (roll < 10 || roll > 350)
 						{
 							fx_groundHitSparks.Play(true);
 						}

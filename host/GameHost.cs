@@ -138,14 +138,14 @@ public static class GameHost
         Transform parent = new GameObject("RoadObjectPatterns").transform;
         for (int i = 0; i < patterns.Length; i++)
         {
-            string[] head = patterns[i].Split(':');
-            string[] values = head[0].Split(' ');
+            string[] parts = patterns[i].Split(':');
+            string[] values = parts[0].Split(' ');
             RoadObjectPattern pattern = Make("Pattern" + i, typeof(RoadObjectPattern)).GetComponent<RoadObjectPattern>();
             pattern.transform.parent = parent;
             pattern.id = i;
             pattern.difficulty = int.Parse(values[0]);
             pattern.length = float.Parse(values[1], CultureInfo.InvariantCulture);
-            foreach (string element in head[1].Split(','))
+            foreach (string element in parts[1].Split(','))
             {
                 string[] e = element.Trim().Split(' ');
                 var type = (RoadObject.eType)Enum.Parse(typeof(RoadObject.eType), e[0]);
