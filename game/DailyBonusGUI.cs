@@ -69,11 +69,11 @@ public class DailyBonusGUI : GUIPopup
 		btn_getIt.spriteText.borderColor = Smile.FONT_BORDER_COLOR;
 		lbl_title.borderColor = Smile.FONT_BORDER_COLOR;
 		
-		lbl_value_1.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(1).RewardCash).ToString());
-		lbl_value_2.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(2).RewardCash).ToString());
-		lbl_value_3.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(3).RewardCash).ToString());
-		lbl_value_4.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(4).RewardCash).ToString());
-		lbl_value_5.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(5).RewardCash).ToString());
+		lbl_value_1.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(1).RewardCash));
+		lbl_value_2.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(2).RewardCash));
+		lbl_value_3.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(3).RewardCash));
+		lbl_value_4.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(4).RewardCash));
+		lbl_value_5.SetText(Util.FormatCash(DailyBonus.GetDailyBonusByDay(5).RewardCash));
 		
 		lbl_day_1.SetText(String.Format(Localization.Localize("DAILYBONUS_day"),1));
 		lbl_day_2.SetText(String.Format(Localization.Localize("DAILYBONUS_day"),2));

@@ -6,7 +6,7 @@ public class FakeLensDirt : MonoBehaviour
 	{
 		// Sized to the screen in pixels. The renderer is only switched on here, so below HIGH it
 		// keeps its scene state.
-		base.transform.localScale = new Vector3((float)GfxSettings.Instance().GetScreenWidth(), (float)GfxSettings.Instance().GetScreenHeight(), 1f);
+		base.transform.localScale = new Vector3(GfxSettings.Instance().GetScreenWidth(), GfxSettings.Instance().GetScreenHeight(), 1f);
 		if (CGame.Instance.player.Quality >= GfxSettings.eQualityDetail.high)
 		{
 			base.renderer.enabled = true;

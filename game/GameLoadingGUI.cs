@@ -22,9 +22,6 @@ public class GameLoadingGUI : MonoBehaviour
 	
 	public IEnumerator Init()
 	{
-		float w = GfxSettings.Instance().GetScreenWidth()	+ 5;
-		float h = GfxSettings.Instance().GetScreenHeight()	+ 5;
-		
 		Vector3 scale = new Vector3();
 		// Background spans the whole orthographic view: height is twice orthographicSize, width
 		// scaled by aspect, e.g. size 160 at 480x320 gives 480x320.

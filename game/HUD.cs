@@ -142,8 +142,8 @@ public class HUD : GUIMenu
 		go_right_comps.animation.Play("ShowAnimRight");
 		go_revive_comps.SetActive(false);
 		
-		InitBackButton(new System.Action(OnBack));
-		InitPauseButton(new System.Action(OnPause));
+		InitBackButton(OnBack);
+		InitPauseButton(OnPause);
 		
 		yield return new WaitForSeconds(0.5f);
 	}
@@ -437,7 +437,7 @@ public class HUD : GUIMenu
 		{
 			lastCombo = actual;
 			
-			pb_combo.Value = (float) actual / (float) max;
+			pb_combo.Value = actual / max;
 		}
 	}
 	
@@ -845,8 +845,8 @@ public class HUD : GUIMenu
 		SoundManager.Instance.stopEndGameMusic();
 		Gamelogic.GameMode().Revive(_deathType, true);
 		// Any death other than out_of_life counts toward the refuel mission.
-		int missionType = _deathType == GameMode.eDeathType.out_of_life ? (int)Missions.eMissionType.RepairAfterDeath : (int)Missions.eMissionType.RefuelAfterDeath;
-		Missions.OnEvent((Missions.eMissionType)missionType, 1.0f);
+		Missions.eMissionType missionType = _deathType == GameMode.eDeathType.out_of_life ? Missions.eMissionType.RepairAfterDeath : Missions.eMissionType.RefuelAfterDeath;
+		Missions.OnEvent(missionType, 1.0f);
 		PluginManager.analytics.TrackEvent(eEvent.Repairing_Refueling, false);
 		StartCoroutine(PlayReviveEffect());
 		InitOkButtons();

@@ -394,7 +394,7 @@ public partial class ResultsGUI : GUIMenu
 
         if (scores == null)
             scores = new List<Score>();
-        Score lbs = new Score(new Leaderboard("id", "title", null), new SocialFriend("Me", "id", (Texture2D)null), CGame.Instance.player.HiScore);
+        Score lbs = new Score(new Leaderboard("id", "title", null), new SocialFriend("Me", "id", null), CGame.Instance.player.HiScore);
         scores.Add(lbs);
         // Sorts in descending order. Ties keep no guaranteed order, since List.Sort is not stable.
         scores.Sort((Score f1, Score f2) => { return f2.score.CompareTo(f1.score); });

@@ -18,7 +18,7 @@ public class TutorialHighLightGUI : GUIPopup
 		{
 			// Local positions are saved in the same order as the objects so Hide can match them by
 			// index.
-			_originalPositions.Add(new Vector3(o.localPosition.x, o.localPosition.y, o.localPosition.z));
+			_originalPositions.Add(o.localPosition);
 		}
 		
 		foreach(Transform o in _originalObjects)

@@ -175,7 +175,7 @@ public class WeaponInfoGUI : MonoBehaviour
 		// Upgrade szint
 		int weaponUpgrade = CGame.Instance.player.GetWeaponUpgrade(_selectedWeaponParams.ID);
 		// Progress is the upgrade level divided by the maximum; the bar is hidden at the maximum.
-		pb_upgrade_ammo_lvl.Value = (float)weaponUpgrade / Weapon.MAX_WEAPON_UPGRADE;
+		pb_upgrade_ammo_lvl.Value = weaponUpgrade / Weapon.MAX_WEAPON_UPGRADE;
 		
 		lbl_maxed.gameObject.SetActive(weaponUpgrade == Weapon.MAX_WEAPON_UPGRADE);
 		
