@@ -102,7 +102,7 @@ public class CGame : MonoBehaviour
 	private void Start()
 	{
         // INITIAL CALL
-        OnLevelWasLoaded1(Application.loadedLevel == 0 ? 1 : Application.loadedLevel);
+        OnLevelWasLoaded1(Application.loadedLevel == (int)eApplicationLevels.splash ? (int)eApplicationLevels.garage : Application.loadedLevel);
 
         PluginManager.iap.OnPurchaseSuccess -= OnPurchaseSuccess;
         PluginManager.iap.OnPurchaseSuccess += OnPurchaseSuccess;

@@ -128,13 +128,13 @@ public class GameMode
 		List<Score> friendsRecord = null;
 		switch (Application.loadedLevel)
 		{
-		case 3:
+		case (int)CGame.eApplicationLevels.game_desert:
 			friendsRecord = PluginManager.social.GetScores(eLeaderboard.Desert_Distance);
 			break;
-		case 2:
+		case (int)CGame.eApplicationLevels.game_city:
 			friendsRecord = PluginManager.social.GetScores(eLeaderboard.City_Distance);
 			break;
-		case 4:
+		case (int)CGame.eApplicationLevels.game_winter:
 			friendsRecord = PluginManager.social.GetScores(eLeaderboard.Winter_Distance);
 			break;
 		}
@@ -478,17 +478,17 @@ public class GameMode
 		PluginManager.social.ReportAchievement( eAchievement.Play100Times, CGame.Instance.player.Day );
 		switch (Application.loadedLevel)
 		{
-		case 3:
+		case (int)CGame.eApplicationLevels.game_desert:
 			PluginManager.social.SubmitScore(eLeaderboard.Desert_Distance, results.Distance);			
 			PluginManager.social.SubmitScore(eLeaderboard.Desert_Score, results.Score);			
 			PluginManager.social.SubmitScore(eLeaderboard.Desert_ZombiesKilled, results.Kills);			
 			break;
-		case 2:
+		case (int)CGame.eApplicationLevels.game_city:
 			PluginManager.social.SubmitScore(eLeaderboard.City_Distance, results.Distance);			
 			PluginManager.social.SubmitScore(eLeaderboard.City_Score, results.Score);			
 			PluginManager.social.SubmitScore(eLeaderboard.City_ZombiesKilled, results.Kills);			
 			break;
-		case 4:
+		case (int)CGame.eApplicationLevels.game_winter:
 			PluginManager.social.SubmitScore(eLeaderboard.Winter_Distance, results.Distance);			
 			PluginManager.social.SubmitScore(eLeaderboard.Winter_Score, results.Score);			
 			PluginManager.social.SubmitScore(eLeaderboard.Winter_ZombiesKilled, results.Kills);			

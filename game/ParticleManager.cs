@@ -38,8 +38,8 @@ public class ParticleManager : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
-		// Scene 0 gets no pool, so any MakeParticle call there fails on the dictionary lookup.
-		if(Application.loadedLevel != 0)
+		// The splash scene gets no pool, so any MakeParticle call there fails on the dictionary lookup.
+		if(Application.loadedLevel != (int)CGame.eApplicationLevels.splash)
 		{
 			LoadPool();
 		}
@@ -55,7 +55,7 @@ public class ParticleManager : MonoBehaviour
 	void LoadPool()
 	{
 		// Don't load any particle pooling on loading levels yet
-		if(Application.loadedLevel == 1)
+		if(Application.loadedLevel == (int)CGame.eApplicationLevels.garage)
 			return;
 		
 		for(eParticleType pt = eParticleType.fxGroundExplosion; pt < eParticleType.Max; pt++)
@@ -66,8 +66,8 @@ public class ParticleManager : MonoBehaviour
 			for(int ic = 0; ic < poolDepth; ic++)
 			{
 				GameObject newParticle;
-				// Quality 0 or 1 uses the low prefab; anything higher uses the high one.
-				if((int)CGame.Instance.player.Quality <= 1)
+				// Low or medium quality uses the low prefab; anything higher uses the high one.
+				if(CGame.Instance.player.Quality <= GfxSettings.eQualityDetail.medium)
 					newParticle = Instantiate(particles[ (int)pt ].particleLow) as GameObject;
 				else
 					newParticle = Instantiate(particles[ (int)pt ].particleHigh) as GameObject;

@@ -77,7 +77,7 @@ public class RoadObjectGenerator : MonoBehaviour {
 		
 		// Early days on level 3 use difficulty -1 for the first 200 units, which makes
 		// GetRandomGoodPattern match only patterns tagged -1.
-		if(CGame.Instance.player.Day<=5 && Application.loadedLevel==3 && distance<200f) {
+		if(CGame.Instance.player.Day<=5 && Application.loadedLevel==(int)CGame.eApplicationLevels.game_desert && distance<200f) {
 			difficulty = -1;
 		}
 		else {
@@ -174,19 +174,19 @@ public class RoadObjectGenerator : MonoBehaviour {
 	public void Init() {
 		difficulty = 0;
 		
-		if(CGame.Instance.player.Day<=5 && Application.loadedLevel==3) {
+		if(CGame.Instance.player.Day<=5 && Application.loadedLevel==(int)CGame.eApplicationLevels.game_desert) {
 			difficulty = -1;
 		}
 		
-		if(Application.loadedLevel==3) {
+		if(Application.loadedLevel==(int)CGame.eApplicationLevels.game_desert) {
 			difficulty_distances = difficulty_distances_desert;
 		}
 		else
-		if(Application.loadedLevel==2) {
+		if(Application.loadedLevel==(int)CGame.eApplicationLevels.game_city) {
 			difficulty_distances = difficulty_distances_city;
 		}
 		else
-		if(Application.loadedLevel==4) {
+		if(Application.loadedLevel==(int)CGame.eApplicationLevels.game_winter) {
 			difficulty_distances = difficulty_distances_winter;
 		}
 		
@@ -446,10 +446,10 @@ public class RoadObjectGenerator : MonoBehaviour {
 					roadObject.chance = UnityEngine.Random.Range(0.1f, 0.18f) * Mathf.Clamp01(CGame.Instance.player.Day/10f);
 				}
 				
-				if(UnityEngine.Application.loadedLevel==2) { //city
+				if(UnityEngine.Application.loadedLevel==(int)CGame.eApplicationLevels.game_city) { //city
 					p-=0.05f;
 				}
-				if(UnityEngine.Application.loadedLevel==4) { //winter
+				if(UnityEngine.Application.loadedLevel==(int)CGame.eApplicationLevels.game_winter) { //winter
 					p-=0.1f;
 				}
 				if(hasExtraChancePowerups) {

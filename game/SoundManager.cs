@@ -115,8 +115,8 @@ public class SoundManager : MonoBehaviour
 
     public void PlayMusics(int appLevel)
     {
-        // Level 1 gets menu music; every other level loaded gets the end-of-run music.
-        if (appLevel == 1)
+        // The garage gets menu music; every other level loaded gets the end-of-run music.
+        if (appLevel == (int)CGame.eApplicationLevels.garage)
         {
             StopIngameMusic();
             PlayMenuMusic();
@@ -427,11 +427,10 @@ public class SoundManager : MonoBehaviour
 
         aus.Play();
 
-        float th = ac.length;
         // Only newly created one-shot objects are cleaned up; cached looping sources live until
         // destroySounds.
         if (!loop && go != null)
-            Destroy(go, th);
+            Destroy(go, ac.length);
 
         return aus;
     }

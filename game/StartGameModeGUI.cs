@@ -348,13 +348,13 @@ public class StartGameModeGUI : GUIMenu
 		// Maps the scene index to an analytics label. Other indices send no event.
 		switch(Application.loadedLevel)
 		{
-			case 3:
+			case (int)CGame.eApplicationLevels.game_desert:
 				PluginManager.analytics.TrackEvent(eEvent.START_GAMEMODE, new Dictionary<string, string>() { { "value", "Wasteland" } }, false);
 				break;
-			case 2:
+			case (int)CGame.eApplicationLevels.game_city:
 				PluginManager.analytics.TrackEvent(eEvent.START_GAMEMODE, new Dictionary<string, string>() { { "value", "Metropolis" } }, false);
 				break;
-			case 4:
+			case (int)CGame.eApplicationLevels.game_winter:
 				PluginManager.analytics.TrackEvent(eEvent.START_GAMEMODE, new Dictionary<string, string>() { { "value", "Tundra" } }, false);
 				break;
 		}

@@ -69,7 +69,7 @@ public class VehiclePhysics : MonoBehaviour
 		{
 			// The spark object is created only when a ParticleManager exists; OnCollisionEnter
 			// uses it without a null check.
-			fx_collisionSparks = Object.Instantiate(ParticleManager.Instance.particles[4].particleHigh) as GameObject;
+			fx_collisionSparks = Object.Instantiate(ParticleManager.Instance.particles[(int)ParticleManager.eParticleType.fxCollisionSparks].particleHigh) as GameObject;
 			fx_collisionSparks.transform.parent = tr;
 			fx_collisionSparks.transform.eulerAngles = new Vector3(0,0,0);
 			fx_collisionSparks.SetActive(false);
@@ -734,8 +734,8 @@ public class VehiclePhysics : MonoBehaviour
 		else if (collision.gameObject.GetComponent<RoadObject>() != null)
 		{
 			RoadObject.eType t = collision.gameObject.GetComponent<RoadObject>().type;
-			// Only RoadObject types 102 to 199 give collision sparks.
-			if ((int)t > 101 && (int)t < 200)
+			// Only roadblocks give collision sparks.
+			if (t > RoadObject.eType.beginRoadblock && t < RoadObject.eType.endRoadblock)
 			{
 				Vector3 pos = Vector3.zero;
 				Vector3 norm = Vector3.zero;

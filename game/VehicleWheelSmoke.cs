@@ -23,15 +23,15 @@ public class VehicleWheelSmoke : MonoBehaviour
     {
 		vp = GetComponent<VehiclePhysics>();
 		
-		// The ground type is chosen from the scene index: 2 water, 3 sand, 4 snow, and concrete
+		// The ground type is chosen from the scene: city water, desert sand, winter snow, and concrete
 		// otherwise. No smoke is made if the scene does not match.
-		if (Application.loadedLevel == 2)
+		if (Application.loadedLevel == (int)CGame.eApplicationLevels.game_city)
 			SetGroundType(eGroundType.water);
 		
-		if (Application.loadedLevel == 3)
+		if (Application.loadedLevel == (int)CGame.eApplicationLevels.game_desert)
 			SetGroundType(eGroundType.sand);
 		
-		if (Application.loadedLevel == 4)
+		if (Application.loadedLevel == (int)CGame.eApplicationLevels.game_winter)
 			SetGroundType(eGroundType.snow);
 	}
 	

@@ -52,7 +52,7 @@ namespace UnityEngine
         public Color GetColor(string propertyName)
         {
             int i = colorNames.IndexOf(propertyName);
-            return propertyName == "_Color" ? color : i >= 0 ? colors[i] : new Color(0f, 0f, 0f, 0f);
+            return propertyName == "_Color" ? color : i >= 0 ? colors[i] : Color.clear;
         }
         public void SetColor(string propertyName, Color value)
         {

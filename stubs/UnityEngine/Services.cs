@@ -207,7 +207,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // There are no colliders to hit: a ray finds nothing.
+        // Rays are not tested against colliders (they meet each other only as contacts): a ray finds nothing.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
     }

@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.True(player.ZombiesKilled > 5, "kills " + player.ZombiesKilled);
             Assert.Contains("lbl_kills_value: " + player.ZombiesKilled, screen);
             // 5 points a metre, plus 5% at level 1, and the kills on top.
-            Assert.True(player.HiScore > distance * 5.25f + 100 * player.ZombiesKilled, "score " + player.HiScore);
+            Assert.True(player.HiScore > distance * 5.25f + Zombie.KILL_SCORE * player.ZombiesKilled, "score " + player.HiScore);
         }
 
         [Fact]
