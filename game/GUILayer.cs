@@ -25,7 +25,7 @@ public class GUILayer : MonoBehaviour
 		Storage.Instance.go_controller_cursor.transform.parent = Storage.Instance.transform;
 		Storage.Instance.go_controller_cursor.transform.position = new Vector3(0f, 10000f, 0f);
 		// _allButtons keeps the full set so a controller reconnect can rebuild it. _okButtons
-		// holds only the active, enabled buttons.
+		// holds only the shown (active with all their parents), enabled buttons.
 		_allButtons = buttons;
 		_okButtons.Clear();
 		foreach (UIButton button in buttons)
@@ -52,9 +52,9 @@ public class GUILayer : MonoBehaviour
 			return;
 		}
 		ReInitByController();
-		// Buttons hidden or disabled since init are dropped. The index is not clamped, so an index
-		// past the end highlights nothing.
-		_okButtons.RemoveAll((UIButton btn) => !btn.gameObject.activeSelf || btn.controlState == UIButton.CONTROL_STATE.NONE);
+		// Buttons hidden (themselves or through a parent) or disabled since init are dropped. The
+		// index is not clamped, so an index past the end highlights nothing.
+		_okButtons.RemoveAll((UIButton btn) => !btn.gameObject.activeInHierarchy || btn.controlState == UIButton.CONTROL_STATE.NONE);
 		for (int i = 0; i < _okButtons.Count; i++)
 		{
 			_okButtons[i].SetControlState((i == _selectedOkButton) ? UIButton.CONTROL_STATE.OVER : UIButton.CONTROL_STATE.NORMAL);
@@ -182,7 +182,7 @@ public class GUILayer : MonoBehaviour
 
 	protected void AddOkButton(UIButton button)
 	{
-		if (button != null && button.gameObject.activeSelf && button.controlState != UIButton.CONTROL_STATE.NONE)
+		if (button != null && button.gameObject.activeInHierarchy && button.controlState != UIButton.CONTROL_STATE.NONE)
 		{
 			_okButtons.Add(button);
 		}

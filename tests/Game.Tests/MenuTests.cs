@@ -114,5 +114,22 @@ namespace Game.Tests
             Assert.DoesNotContain("[btn_play] Drive  <- highlighted", GameHost.Screen());
             Assert.Contains("<- highlighted", GameHost.Screen());
         }
+
+        [Fact]
+        public void TheControllerSkipsTheEarlyUnlockHiddenWithTheLockOfAnOwnedCar()
+        {
+            Drive();
+            GameHost.Wait(60);
+            Tap("btn_continue");
+            GameHost.Wait(10);
+            Tap("btn_garage");
+            int cash = player.Cash;
+            GameHost.Execute("controller on");
+            for (int i = 0; i < 4; i++) GameHost.Key("LeftArrow");
+            Assert.Contains("[btn_left]  <- highlighted", GameHost.Screen());
+            GameHost.Key("Return");
+            Assert.Equal(cash, player.Cash);
+            Assert.Single(player.ownedVehicles);
+        }
     }
 }
