@@ -118,9 +118,7 @@ namespace Game.Tests
         [Fact]
         public void TheControllerSkipsTheEarlyUnlockHiddenWithTheLockOfAnOwnedCar()
         {
-            Drive();
-            GameHost.Wait(60);
-            Tap("btn_continue");
+            DriveToResults();
             GameHost.Wait(10);
             Tap("btn_garage");
             int cash = player.Cash;

@@ -7,14 +7,6 @@ namespace Game.Tests
     /// <summary>The second results screen (ResultsGUI) after a run on the desert map ran out of fuel.</summary>
     public class ResultsTests : HostTest
     {
-        static void DriveToResults()
-        {
-            Drive();
-            GameHost.Wait(60);
-            Assert.Equal(0, player.Cash);
-            Tap("btn_continue");
-        }
-
         // The run's cash: 0.075 a metre and the coins picked up as the screen shows them (the old car has no cash bonus).
         static int CashReward
         {

@@ -56,6 +56,15 @@ namespace Game.Tests
             Tap("btn_start");
         }
 
+        /// <summary>A first run on the desert map until the fuel runs out, past the first results screen to the second.</summary>
+        protected static void DriveToResults()
+        {
+            Drive();
+            GameHost.Wait(60);
+            Xunit.Assert.Equal(0, player.Cash);
+            Tap("btn_continue");
+        }
+
         /// <summary>Taps a visible button; the test fails when there is none or it takes no tap.</summary>
         protected static void Tap(string name)
         {
